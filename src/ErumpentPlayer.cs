@@ -1,0 +1,47 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+public class ErumpentPlayer : MonoBehaviour
+{
+	private void Start()
+	{
+	}
+
+	/// <summary>
+	/// Only a frame that equals a clip's start fires the event. If a clip's first frame is skipped,
+	/// its sequence is never reported.
+	/// </summary>
+	private void updateSequenceNumber(int frame)
+	{
+		foreach (string text in this.video.creatureData.Data.Keys)
+		{
+			// This compares the sequence id with a frame number. Frame going lower than lastFrame,
+			// such as a loop back to 0, lets the same start fire again.
+			if (this.video.creatureData.Data[text].start == frame && (this.currentSequenceNumber != frame || frame < this.lastFrame))
+			{
+				this.currentSequenceNumber = this.video.creatureData.Data[text].id;
+				this.OnSequenceChange.Invoke(this.currentSequenceNumber);
+				break;
+			}
+		}
+		this.lastFrame = frame;
+	}
+
+	private void Update()
+	{
+		int frameNumber = this.video.GetFrameNumber();
+		this.updateSequenceNumber(frameNumber);
+	}
+
+	public FxPlayer video;
+
+	public int currentSequenceNumber;
+
+	public ErumpentPlayer.SequenceChangeEvent OnSequenceChange = new ErumpentPlayer.SequenceChangeEvent();
+
+	private int lastFrame = -1;
+
+	public class SequenceChangeEvent :  UnityEvent<int>
+	{
+	}
+}

@@ -1,0 +1,51 @@
+using UnityEngine;
+
+/// <summary>
+/// Raises this light's intensity and scales down the spot light once the glow starts.
+/// </summary>
+public class GlowLight : MonoBehaviour {
+
+    public GameObject spotLight;
+
+    public AnimationCurve lightIntensity = AnimationCurve.Linear(0, 0, 1, 1);
+    public AnimationCurve spotLightIntensity = AnimationCurve.Linear(0, 0, 1, 1);
+
+    int SuitcaseState = 0;
+    float intensity;
+    float spotIntensity;
+    float time;
+    bool startGlow;
+	// Use this for initialization
+	void Start () {
+        gameObject.GetComponent<Light>().intensity = intensity;
+        spotIntensity = spotLight.GetComponent<Light>().intensity;
+    }
+	
+	// Update is called once per frame
+	void Update () {
+        if (startGlow == false) return;
+
+        if (intensity < 2)
+        {
+            // Adds to intensity every frame, so it can end past 2; with the default linear curve
+            // the total depends on the frame rate.
+            intensity += 2 * lightIntensity.Evaluate(time);
+            gameObject.GetComponent<Light>().intensity = intensity;
+        }
+
+        if (spotIntensity > 0)
+        {
+            // Multiplies each frame, so at time 0 the linear curve gives 0 and the spot light goes
+            // out at once.
+            spotIntensity *= spotLightIntensity.Evaluate(time);
+            spotLight.GetComponent<Light>().intensity = spotIntensity;
+        }
+
+        time += Time.deltaTime;
+    }
+
+    public void startGlowLight()
+    {
+        startGlow = true;
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/**
+ * A class that holds all of the audio for a specific graphorn 'movie'
+ * in a data bundle.
+ */
+[System.Serializable]
+public class GraphornMovieAudioData
+{
+	/**
+	 * Voiceover audio played by the top face audio source.
+	 */
+	public AudioClip face;
+
+	/**
+	 * Foot-stomping audio played by the bottom feet audio source.
+	 */
+	public AudioClip feet;
+}

@@ -1,0 +1,18 @@
+public class ThunderbirdScrollIcon : EnclosureScrollIcon
+{
+    public ThunderbirdLevelManager kLevelManager;
+    public ThunderbirdLevelManager.ThunderbirdInteraction kInteraction;
+
+    /// <summary>
+    /// Returns true only when the click was accepted and passed to the level manager.
+    /// </summary>
+    public override bool OnClick()
+    {
+        if (kCanClick)
+        {
+            kLevelManager.BeastInteraction(kInteraction);
+            return true;
+        }
+        return false;
+    }
+}
