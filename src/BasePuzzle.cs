@@ -22,7 +22,7 @@ public class BasePuzzle : MonoBehaviour {
     private float timerCurrent = 0;
     private float scrollTimerTotal = 5;
     public GameObject scroll;
-    public PrevisDrawer drawer;
+    public Drawer drawer;
     private LevelManager levelManager;
     private bool firstRun = true;
     public PotionOutOfDrawer[] ObjectsToGoToDesk;
@@ -39,7 +39,7 @@ public class BasePuzzle : MonoBehaviour {
         {
             obj.SetActive(true);
         }
-        drawer.kState = PrevisDrawer.DrawerState.Opening;
+        drawer.Open();
         state = BasePuzzleState.WAITING_FOR_DRAWER;
         objStartPos = scroll.transform.position;
         timerCurrent = 0;
@@ -48,7 +48,7 @@ public class BasePuzzle : MonoBehaviour {
         switch (state)
         {
             case BasePuzzleState.WAITING_FOR_DRAWER:
-                if (drawer.kState == PrevisDrawer.DrawerState.Open)
+                if (drawer.kState == Drawer.DrawerState.Open)
                 {
                     state = BasePuzzleState.WAITING_FOR_SCROLL;
                 }
@@ -75,9 +75,9 @@ public class BasePuzzle : MonoBehaviour {
                     if (done)
                     {
                         state = BasePuzzleState.ACTIONS;
-                        if (drawer.kState == PrevisDrawer.DrawerState.Open)
+                        if (drawer.kState == Drawer.DrawerState.Open)
                         {
-                            drawer.kState = PrevisDrawer.DrawerState.Closing;
+                            drawer.Close();
                         }
                     }
                 }

@@ -1,0 +1,4 @@
+public interface BasicAnimation
+{
+    void Animate(BasicAnimationState state);
+}

@@ -1,0 +1,6 @@
+public enum BasicAnimationState
+{
+    Stopped,
+    Forward,
+    Backwards
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// The three creature puzzles. NumPuzzles comes last and also stands for "none".
+/// </summary>
+public enum EBeastPuzzle
+{
+    Graphorn,
+    Erumpent,
+    Thunderbird,
+    NumPuzzles
+}

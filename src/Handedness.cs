@@ -1,0 +1,5 @@
+public enum Handedness
+{
+    RightHanded,
+    LeftHanded
+}

@@ -1,0 +1,5 @@
+public interface IHoldable
+{
+    void OnHold();
+    void OnRelease();
+}

@@ -1,0 +1,5 @@
+public enum VideoAnimationStateType
+{
+    LoopedSequence,
+    RandomSequence
+}

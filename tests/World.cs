@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one process-wide world, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Test helpers: the frames a player waits through, and the game's log lines.</summary>
+public static class World
+{
+    public const float Frame = 1f / 60f;
+    public static readonly List<string> Log = new List<string>();
+
+    static World()
+    {
+        Application.logMessageReceived += (text, stack, type) => Log.Add(text);
+    }
+
+    /// <summary>Builds the container scene with an empty log and runs its first frame.</summary>
+    public static ContainerScene Start(bool releaseVersion = false)
+    {
+        Log.Clear();
+        ContainerScene scene = ContainerScene.Build(releaseVersion);
+        Host.Frame(Frame);
+        return scene;
+    }
+
+    public static void Wait(float seconds) => Host.Run(seconds, Frame);
+
+    /// <summary>Runs frames until the condition holds, for at most the given seconds.</summary>
+    public static bool WaitFor(System.Func<bool> condition, float seconds = 10f)
+    {
+        for (float t = 0; t < seconds; t += Frame)
+        {
+            if (condition()) return true;
+            Host.Frame(Frame);
+        }
+        return condition();
+    }
+
+    /// <summary>Presses the controller's button for one frame and lets it go the next.</summary>
+    public static void Click()
+    {
+        GvrController.ClickButton = true;
+        Host.Frame(Frame);
+        GvrController.ClickButton = false;
+        Host.Frame(Frame);
+    }
+}
