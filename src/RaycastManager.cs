@@ -93,7 +93,8 @@ public class RaycastManager
         {
             // A new collider ends the old hit before beginning the new one, so each object gets
             // its end callback before the next object begins.
-            if( IsHitting == true)
+            // After a depth-map hit there is no collider, so the new collider begins its hit.
+            if( IsHitting == true && currentHitInfo.collider != null)
             {
                 // We are still hitting!
                 // We have a new object we're hitting!!!

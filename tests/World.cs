@@ -16,14 +16,28 @@ public static class World
         Application.logMessageReceived += (text, stack, type) => Log.Add(text);
     }
 
-    /// <summary>Builds the container scene with an empty log and runs its first frame.</summary>
-    public static ContainerScene Start(bool releaseVersion = false)
+    /// <summary>Builds the container scene with an empty log and runs its first frame, which
+    /// asks for the given first level (a name the host builds nothing for gives an empty level).</summary>
+    public static ContainerScene Start(bool releaseVersion = false, string level = "Title")
     {
         Log.Clear();
         ContainerScene scene = ContainerScene.Build(releaseVersion);
+        scene.Game.NextLevel = level;
         Host.Frame(Frame);
         return scene;
     }
+
+    /// <summary>A scene object with a box collider and the given component.</summary>
+    public static T Box<T>(string name, Vector3 position, Vector3 size) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.transform.position = position;
+        go.AddComponent<BoxCollider>().size = size;
+        return go.AddComponent<T>();
+    }
+
+    public static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f) =>
+        Assert.True((expected - actual).magnitude < tolerance, $"expected {expected:F3} but was {actual:F3}");
 
     public static void Wait(float seconds) => Host.Run(seconds, Frame);
 
