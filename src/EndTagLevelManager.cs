@@ -46,6 +46,7 @@ public class EndTagLevelManager : LevelManager {
     {
         yield return new WaitForSeconds(1f);
         player.Play();
+        audioManager.PlayOutroMusic();
         hasStartedPlay = true;
     }
 }

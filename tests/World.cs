@@ -27,6 +27,24 @@ public static class World
         return scene;
     }
 
+    /// <summary>Builds a level's objects when the game loads it, as its scene would hold them.</summary>
+    public static void OnLevel(ContainerScene scene, string name, System.Func<LevelManager> build)
+    {
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded += (s, mode) =>
+        {
+            if (s.name == name) scene.LevelManager = build();
+        };
+    }
+
+    /// <summary>A controller describing an animator's states, as the host would.</summary>
+    public static Animator Animated(GameObject go, params (string state, float length, bool loop)[] states)
+    {
+        Animator anim = go.GetComponent<Animator>() ?? go.AddComponent<Animator>();
+        anim.runtimeAnimatorController = new RuntimeAnimatorController();
+        foreach (var s in states) anim.runtimeAnimatorController.AddState(s.state, s.length, s.loop);
+        return anim;
+    }
+
     /// <summary>A scene object with a box collider and the given component.</summary>
     public static T Box<T>(string name, Vector3 position, Vector3 size) where T : Component
     {

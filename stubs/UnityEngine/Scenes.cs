@@ -50,6 +50,9 @@ namespace UnityEngine.SceneManagement
             s_Pending.Clear();
             s_Active = default(Scene);
             s_Building = null;
+            s_Named.Clear();
+            sceneLoaded = null;
+            sceneUnloaded = null;
             LevelLoadTime = 0;
         }
 
