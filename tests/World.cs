@@ -37,12 +37,34 @@ public static class World
     }
 
     /// <summary>A controller describing an animator's states, as the host would.</summary>
-    public static Animator Animated(GameObject go, params (string state, float length, bool loop)[] states)
+    public static RuntimeAnimatorController Animated(GameObject go, params (string state, float length, bool loop)[] states)
     {
         Animator anim = go.GetComponent<Animator>() ?? go.AddComponent<Animator>();
         anim.runtimeAnimatorController = new RuntimeAnimatorController();
         foreach (var s in states) anim.runtimeAnimatorController.AddState(s.state, s.length, s.loop);
-        return anim;
+        return anim.runtimeAnimatorController;
+    }
+
+    /// <summary>Aims from the head (after the app button) instead of the wand.</summary>
+    public static void Gaze()
+    {
+        GvrController.AppButton = true;
+        Host.Frame(Frame);
+        GvrController.AppButton = false;
+        Host.Frame(Frame);
+    }
+
+    /// <summary>Points the controller at a world point, as seen from the main camera.</summary>
+    public static void AimAt(Vector3 point)
+    {
+        GvrController.Orientation = Quaternion.LookRotation(point - Camera.main.transform.position);
+        Host.Frame(Frame);
+    }
+
+    public static void ClickAt(Vector3 point)
+    {
+        AimAt(point);
+        Click();
     }
 
     /// <summary>A scene object with a box collider and the given component.</summary>

@@ -29,6 +29,9 @@ namespace UnityEngine
             return this;
         }
 
+        /// <summary>Host: a state by name, to add events or behaviours to.</summary>
+        public AnimatorState this[string name] => Find(name);
+
         internal AnimatorState Find(string name) => states.FirstOrDefault(s => s.name == name || "Base Layer." + s.name == name);
     }
 

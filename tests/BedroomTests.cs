@@ -1,0 +1,102 @@
+using UnityEngine;
+using Xunit;
+
+public class BedroomTests
+{
+    private static BedroomLevelManager Bedroom(ContainerScene scene)
+    {
+        Suitcase suitcase = World.Box<Suitcase>("Suitcase", new Vector3(0, 0, 2), new Vector3(1, 1, 1));
+        World.Animated(suitcase.gameObject, ("Idle", 1f, true), ("Opening", 1f, false), ("SuitcaseOpened", 1f, true))
+            .AddTransition("Idle", "Opening", trigger: "OpenCase")
+            .AddTransition("Opening", "SuitcaseOpened")
+            .AddTransition(null, "SuitcaseOpened", trigger: "SkipToOpen")
+            ["Opening"].AddEvent(0f, "SuitcaseOpenStart");
+        SuitcaseGlow glow = ContainerScene.Make<SuitcaseGlow>("Glow");
+        glow.kSuitcaseLidBone = new GameObject("Lid");
+        glow.kSuitcaseLidBone.transform.rotation = Quaternion.Euler(60, 0, 0);
+        GlowLight glowLight = ContainerScene.Make<GlowLight>("GlowLight");
+        glowLight.gameObject.AddComponent<Light>();
+        glowLight.spotLight = new GameObject("Spot", typeof(Light));
+        suitcase.GlowEffect = glow;
+        suitcase.suitCaseGlowLight = glowLight;
+
+        BedroomLevelManager bedroom = ContainerScene.Make<BedroomLevelManager>("BedroomLevelManager");
+        suitcase.manager = bedroom;
+        bedroom.BedroomSuitcase = suitcase;
+        bedroom.GlowEffect = glow;
+        bedroom.godRayFade = ContainerScene.Make<GodRayFade>("GodRays");
+        bedroom.godRayFade.particles = bedroom.godRayFade.gameObject.AddComponent<ParticleSystem>();
+        bedroom.BlackoutController = ContainerScene.Make<BlackoutShaderController>("BedroomBlackout");
+        bedroom.BlackoutController.gameObject.AddComponent<MeshRenderer>();
+        bedroom.helpIcon = ContainerScene.Make<FxPlayer>("HelpIcon");
+        bedroom.helpIcon.path = "Title.y4m";
+        bedroom.helpIcon.target = bedroom.helpIcon.gameObject.AddComponent<MeshRenderer>();
+        bedroom.tintColour = Color.white;
+        return bedroom;
+    }
+
+    private static ContainerScene StartInBedroom(out BedroomLevelManager bedroom)
+    {
+        ContainerScene scene = World.Start(level: "Bedroom");
+        BedroomLevelManager built = null;
+        World.OnLevel(scene, "Bedroom", () => built = Bedroom(scene));
+        Assert.True(World.WaitFor(() => built != null));
+        bedroom = built;
+        return scene;
+    }
+
+    [Fact]
+    public void J10_BedroomNarratesOpensTheSuitcaseOnAClickAndLeavesForTheShed()
+    {
+        ContainerScene scene = StartInBedroom(out BedroomLevelManager bedroom);
+        World.Wait(0.1f);
+        Assert.True(scene.Player.Progression.LevelHasBeenVisited(PlayerProgression.LevelLabel.BEDROOM));
+        Assert.True(scene.VO.VOIsPlaying(VOManager.VO.VO_01_BEDROOM_INTRO));
+        Assert.True(World.WaitFor(() => scene.VO.VOIsPlaying(VOManager.VO.VO_02_POINT_WAND), 15f));
+        Assert.True(World.WaitFor(() => scene.VO.VOIsPlaying(VOManager.VO.VO_03_TRICKY_WAND), 25f));
+
+        World.Gaze();
+        World.ClickAt(bedroom.BedroomSuitcase.transform.position);
+        Assert.Equal(Suitcase.SuitcaseState.Opening, bedroom.BedroomSuitcase.State);
+        Assert.True(World.WaitFor(() => bedroom.currentState == BedroomLevelManager.InternalState.MOMENT_OF_REFLECTION, 2f));
+        Assert.True(bedroom.BedroomSuitcase.suitCaseGlowLight.GetComponent<Light>().intensity > 0);
+        World.Wait(0.1f);
+        Assert.True(scene.VO.VOIsPlaying(VOManager.VO.VO_04_THERE_EASY));
+        Assert.True(scene.Player.Progression.BedroomSuitcaseOpen);
+
+        World.ClickAt(bedroom.BedroomSuitcase.transform.position);
+        Assert.Equal(BedroomLevelManager.InternalState.FADING, bedroom.currentState);
+        Assert.False(scene.Wand.Enabled);
+        Assert.Equal(BlackoutShaderController.FadeState.FadingOut, bedroom.BlackoutController.State);
+        Assert.True(World.WaitFor(() => scene.Level.name == "Shed", 6f));
+    }
+
+    [Fact]
+    public void Bedroom_WaitingThreeSecondsInTheOpenCaseAlsoLeaves()
+    {
+        ContainerScene scene = StartInBedroom(out BedroomLevelManager bedroom);
+        World.Wait(0.1f);
+        bedroom.BedroomSuitcase.Open();
+        Assert.True(World.WaitFor(() => bedroom.currentState == BedroomLevelManager.InternalState.MOMENT_OF_REFLECTION, 2f));
+        World.Wait(2.9f);
+        Assert.Equal(BedroomLevelManager.InternalState.MOMENT_OF_REFLECTION, bedroom.currentState);
+        World.Wait(0.2f);
+        Assert.Equal(BedroomLevelManager.InternalState.FADING, bedroom.currentState);
+    }
+
+    [Fact]
+    public void Bedroom_AReturnVisitSkipsToTheOpenCaseWithoutItsLines()
+    {
+        ContainerScene scene = World.Start(level: "Bedroom");
+        scene.Player.Progression.RegisterLevelVisit(PlayerProgression.LevelLabel.BEDROOM);
+        scene.Player.Progression.BedroomSuitcaseOpen = true;
+        BedroomLevelManager bedroom = null;
+        World.OnLevel(scene, "Bedroom", () => bedroom = Bedroom(scene));
+        Assert.True(World.WaitFor(() => bedroom != null));
+        World.Wait(0.5f);
+        Assert.Equal(Suitcase.SuitcaseState.Opened, bedroom.BedroomSuitcase.State);
+        Assert.Equal(BedroomLevelManager.InternalState.MOMENT_OF_REFLECTION, bedroom.currentState);
+        Assert.False(scene.VO.VOHasPlayed(VOManager.VO.VO_01_BEDROOM_INTRO));
+        Assert.False(scene.VO.VOHasPlayed(VOManager.VO.VO_04_THERE_EASY));
+    }
+}
