@@ -67,6 +67,63 @@ public static class World
         Click();
     }
 
+    /// <summary>An instruction scroll with the animator states GenericScroll waits on.</summary>
+    public static GenericScroll Scroll(string name, Vector3 position)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.position = position;
+        go.AddComponent<MeshRenderer>();
+        RuntimeAnimatorController c = Animated(go, ("spellBook_graphorn_idle", 1f, true), ("spellBook_graphorn_hidden", 1f, true),
+            ("spellBook_graphorn_appear", 0.3f, false), ("spellBook_graphorn_disappear", 0.3f, false), ("spellBook_graphorn_open", 1f, true),
+            ("spellBook_graphorn_full_open", 0.3f, false), ("spellBook_graphorn_half_open", 0.3f, false),
+            ("spellBook_graphorn_third_open", 0.3f, false), ("spellBook_graphorn_full_close", 0.3f, false));
+        c.AddTransition(null, "spellBook_graphorn_appear", trigger: "Appear").AddTransition("spellBook_graphorn_appear", "spellBook_graphorn_idle")
+            .AddTransition(null, "spellBook_graphorn_disappear", trigger: "Disappear").AddTransition("spellBook_graphorn_disappear", "spellBook_graphorn_hidden")
+            .AddTransition(null, "spellBook_graphorn_full_open", trigger: "OpenFull").AddTransition("spellBook_graphorn_full_open", "spellBook_graphorn_open")
+            .AddTransition(null, "spellBook_graphorn_half_open", trigger: "OpenHalf").AddTransition("spellBook_graphorn_half_open", "spellBook_graphorn_open")
+            .AddTransition(null, "spellBook_graphorn_third_open", trigger: "OpenThird").AddTransition("spellBook_graphorn_third_open", "spellBook_graphorn_open")
+            .AddTransition(null, "spellBook_graphorn_full_close", trigger: "Close").AddTransition("spellBook_graphorn_full_close", "spellBook_graphorn_idle");
+        return go.AddComponent<GenericScroll>();
+    }
+
+    /// <summary>A spell gesture traced along a two-segment line from (-0.6, 0.3, 2) to (0.6, 0.3, 2).</summary>
+    public static GestureHandler Gesture(string name, Transform parent)
+    {
+        GestureHandler g = Box<GestureHandler>(name, new Vector3(0, 0.3f, 2.05f), new Vector3(2, 1, 0.1f));
+        g.transform.SetParent(parent, true);
+        g.gameObject.AddComponent<MeshRenderer>();
+        g.spline = new GameObject(name + "Spline").AddComponent<Spline>();
+        g.spline.transform.SetParent(g.transform, true);
+        g.spline.Type = Spline.SplineType.Linear;
+        g.spline.SplineSpace = Space.World;
+        g.spline.Points = new[] { new Vector3(-0.6f, 0.3f, 2), new Vector3(0, 0.3f, 2), new Vector3(0, 0.3f, 2), new Vector3(0.6f, 0.3f, 2) };
+        g.Keypoints = new List<float> { 0.5f, 1f };
+        for (int i = 0; i < 2; i++)
+        {
+            EmitParticleOnCurve emitter = new GameObject(name + "Emitter" + i, typeof(ParticleSystem)).AddComponent<EmitParticleOnCurve>();
+            emitter.transform.SetParent(g.transform, true);
+            emitter.spline = g.spline;
+            emitter.startSegment = emitter.endSegment = i;
+            g.particleOnCurve.Add(emitter);
+        }
+        g.hitPointObject = new GameObject("HitPointSphere", typeof(MeshRenderer), typeof(ParticleSystem));
+        g.hitPointObject.transform.SetParent(g.transform, true);
+        g.SpellTraceAudioSource = g.gameObject.AddComponent<GvrAudioSource>();
+        g.SpellCompleteAudioSource = g.gameObject.AddComponent<GvrAudioSource>();
+        g.SpellCompleteAudioSource.clip = ContainerScene.Clip("spell_complete");
+        g.gameObject.SetActive(false);
+        return g;
+    }
+
+    /// <summary>Traces a gesture from its start to the given fraction of its length, with gaze.</summary>
+    public static void Trace(GestureHandler g, float from = 0f, float to = 1f)
+    {
+        Vector3 a = g.spline.Points[0], b = g.spline.Points[3];
+        AimAt(Vector3.Lerp(a, b, from));
+        for (int i = 0; i <= 60; i++)
+            AimAt(Vector3.Lerp(a, b, from + (to - from) * i / 60f));
+    }
+
     /// <summary>A scene object with a box collider and the given component.</summary>
     public static T Box<T>(string name, Vector3 position, Vector3 size) where T : Component
     {
