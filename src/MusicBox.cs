@@ -155,24 +155,24 @@ public class MusicBox : MonoBehaviour
             Color color = kTrailMaterial.GetColor("_TintColor");
             color.a = kTrailTransparency.Evaluate(materialTimer.UpdateAndGetCurrentTime());
             kTrailMaterial.SetColor("_TintColor", color);
-            if(!kParticleA.isPlaying)
+            if(!kParticleA.isPlaying && !particleTimer.HasElapsed)
             {
                 kParticleA.Play();
             }
-            if(!kParticleB.isPlaying)
+            if(!kParticleB.isPlaying && !particleTimer.HasElapsed)
             {
                 kParticleB.Play();
             }
-            if(!kParticleC.isPlaying)
+            if(!kParticleC.isPlaying && !particleTimer.HasElapsed)
             {
                 kParticleC.Play();
             }
-            if(!kParticleD.isPlaying)
+            if(!kParticleD.isPlaying && !particleTimer.HasElapsed)
             {
                 kParticleD.Play();
             }
-            // Stop is called every frame once elapsed, and the Play checks above will restart
-            // stopped systems on the next frame.
+            // Once the timer has elapsed the systems are stopped and the checks above leave them
+            // stopped.
             particleTimer.Update();
             if(particleTimer.HasElapsed)
             {

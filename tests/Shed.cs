@@ -88,7 +88,7 @@ public class Shed
         Level.kPuzzleParticles = particles;
 
         Instructions = World.Scroll("Instructions", new Vector3(1, 0.5f, 2));
-        Instructions.gameObject.SetActive(false);
+        Instructions.kStartHidden = true;
 
         BuildGraphorn();
         BuildErumpent();
@@ -120,6 +120,8 @@ public class Shed
         Graphorn.kCauldron.kPotionPullPoint = new GameObject("PullPoint");
         Graphorn.kCauldron.kPotionPullPoint.transform.position = new Vector3(0.5f, -0.1f, 1f);
         Graphorn.kCauldron.smokeAudio = Graphorn.kCauldron.gameObject.AddComponent<GvrAudioSource>();
+        Graphorn.kCauldron.successSmokeAudio = ContainerScene.Clip("success_smoke");
+        Graphorn.kCauldron.failureSmokeAudio = ContainerScene.Clip("failure_smoke");
         World.Animated(Graphorn.kCauldron.gameObject, ("Idle", 1f, true), ("Disappear", 0.5f, false), ("Exit", 1f, true))
             .AddTransition("Idle", "Disappear", trigger: "Disappear").AddTransition("Disappear", "Exit");
         PuzzlePotion.PotionColor[] colours = { PuzzlePotion.PotionColor.Purple, PuzzlePotion.PotionColor.Red, PuzzlePotion.PotionColor.Green };

@@ -89,9 +89,13 @@ public static class World
     /// <summary>A spell gesture traced along a two-segment line from (-0.6, 0.3, 2) to (0.6, 0.3, 2).</summary>
     public static GestureHandler Gesture(string name, Transform parent)
     {
-        GestureHandler g = Box<GestureHandler>(name, new Vector3(0, 0.3f, 2.05f), new Vector3(2, 1, 0.1f));
-        g.transform.SetParent(parent, true);
-        g.gameObject.AddComponent<MeshRenderer>();
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        go.transform.SetParent(parent, true);
+        go.transform.position = new Vector3(0, 0.3f, 2.05f);
+        go.AddComponent<BoxCollider>().size = new Vector3(2, 1, 0.1f);
+        go.AddComponent<MeshRenderer>();
+        GestureHandler g = go.AddComponent<GestureHandler>();
         g.spline = new GameObject(name + "Spline").AddComponent<Spline>();
         g.spline.transform.SetParent(g.transform, true);
         g.spline.Type = Spline.SplineType.Linear;
@@ -111,7 +115,6 @@ public static class World
         g.SpellTraceAudioSource = g.gameObject.AddComponent<GvrAudioSource>();
         g.SpellCompleteAudioSource = g.gameObject.AddComponent<GvrAudioSource>();
         g.SpellCompleteAudioSource.clip = ContainerScene.Clip("spell_complete");
-        g.gameObject.SetActive(false);
         return g;
     }
 

@@ -605,6 +605,7 @@ namespace UnityEngine
     {
         private List<Keyframe> m_Keys = new List<Keyframe>();
         public WrapMode preWrapMode, postWrapMode;
+        public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { m_Keys.AddRange(keys); Sort(); }
         public Keyframe[] keys { get => m_Keys.ToArray(); set { m_Keys = new List<Keyframe>(value); Sort(); } }
         public int length => m_Keys.Count;
