@@ -17,7 +17,7 @@ typedef struct { int start, end; } Segment;
 
 typedef struct {
     int used, width, height, frames;
-    int frame, playing, looping;
+    int frame, next, playing, looping;
     unsigned int ids[2];
     int buffer;
     Segment segments[MAX_SEGMENTS];
@@ -91,7 +91,7 @@ void SetLooping(int p, int looping) { Player *pl = get(p); if (pl) pl->looping =
 
 void _Seek(int p, int frames) {
     Player *pl = get(p);
-    if (pl) pl->frame = frames < 0 ? 0 : frames >= pl->frames ? pl->frames - 1 : frames;
+    if (pl) pl->frame = pl->next = frames < 0 ? 0 : frames >= pl->frames ? pl->frames - 1 : frames;
 }
 
 int SetTextureID(int p, unsigned int id, unsigned int id2) {
@@ -115,7 +115,7 @@ int CreateSegment(int p, int startFrame, int endFrame) {
 static void enter(Player *pl, int seg) {
     if (seg < 0 || seg >= pl->segmentCount) return;
     pl->segment = seg;
-    pl->frame = pl->segments[seg].start;
+    pl->next = pl->segments[seg].start;
 }
 
 void ChangeSegment(int p, int seg) {
@@ -144,21 +144,20 @@ void SingleThreadUpdateTexture(int p) {
     Player *pl = get(p);
     if (!pl || !pl->playing) return;
     int last = pl->segment >= 0 ? pl->segments[pl->segment].end : pl->frames - 1;
-    if (pl->frame >= last) {
+    if (pl->next > last) {
         if (pl->segment >= 0 && pl->queued >= 0) {
             enter(pl, pl->queued);
             pl->queued = -1;
         } else if (pl->segment >= 0 && pl->idleCount > 0) {
             enter(pl, pl->idleFloor + rand() % pl->idleCount);
         } else if (pl->looping) {
-            pl->frame = pl->segment >= 0 ? pl->segments[pl->segment].start : 0;
+            pl->next = pl->segment >= 0 ? pl->segments[pl->segment].start : 0;
         } else {
             pl->playing = 0;
             return;
         }
-    } else {
-        pl->frame++;
     }
+    pl->frame = pl->next++;
     pl->buffer ^= 1;
 }
 
