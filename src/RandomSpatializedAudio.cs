@@ -44,10 +44,9 @@ public class RandomizedAudioSphereData : RandomizedAudioData
         float randomAzimuth = Random.Range(minAzimuth, maxAzimuth);
         float randomElevation = Random.Range(minElevation, maxElevation);
 
-        // Yaw is taken from the azimuth and Z roll from the elevation. Rolling about the forward
-        // axis leaves Vector3.forward unchanged, so the result depends on azimuth alone. At
-        // azimuth 90 with a radius of 5, the point is center + (5, 0, 0).
-        return centerPosition + sphereRadius * (Quaternion.Euler(0.0f, randomAzimuth, randomElevation) * Vector3.forward);
+        // Yaw is taken from the azimuth and pitch from the elevation, positive upward. At azimuth
+        // 90 and elevation 0 with a radius of 5, the point is center + (5, 0, 0).
+        return centerPosition + sphereRadius * (Quaternion.Euler(-randomElevation, randomAzimuth, 0.0f) * Vector3.forward);
     }
 }
 
