@@ -65,10 +65,10 @@ public class GodRayFade : MonoBehaviour {
                 break;
             case FadeState.FadingOut:
                 kCurrentTime += Time.deltaTime;
-                kCurrentTime = Mathf.Clamp(kCurrentTime, 0, kFadeInDuration);
+                kCurrentTime = Mathf.Clamp(kCurrentTime, 0, kFadeOutDuration);
 
                 // Reverse ratio, going from 1 down to 0 as time passes.
-                percentTransition = 1.0f-(kCurrentTime/kFadeInDuration);
+                percentTransition = 1.0f-(kCurrentTime/kFadeOutDuration);
                 if(percentTransition.NearlyEqual(0.0f, kEqualThreshold))
                 {
                     percentTransition = 0.0f;

@@ -53,8 +53,7 @@ public class SuitcaseGlow : MonoBehaviour
 		{
 		case SuitcaseGlow.FadeState.FadingIn:
 		{
-			// The fade-out branch below also clamps and divides by kFadeInDuration, so
-			// kFadeOutDuration does not affect either fade. A zero duration makes num NaN here.
+			// A zero duration makes num NaN here.
 			this.kCurrentTime = Mathf.Clamp(this.kCurrentTime + Time.deltaTime, 0f, this.kFadeInDuration);
 			float num = this.kCurrentTime / this.kFadeInDuration;
 			// The fade snaps to the end once it is within 0.01, then returns to Idle. After that,
@@ -79,8 +78,8 @@ public class SuitcaseGlow : MonoBehaviour
 		}
 		case SuitcaseGlow.FadeState.FadingOut:
 		{
-			this.kCurrentTime = Mathf.Clamp(this.kCurrentTime + Time.deltaTime, 0f, this.kFadeInDuration);
-			float num2 = 1f - this.kCurrentTime / this.kFadeInDuration;
+			this.kCurrentTime = Mathf.Clamp(this.kCurrentTime + Time.deltaTime, 0f, this.kFadeOutDuration);
+			float num2 = 1f - this.kCurrentTime / this.kFadeOutDuration;
 			if (VectorExtensions.NearlyEqual(num2, 0f, 0.01f))
 			{
 				num2 = 0f;

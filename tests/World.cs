@@ -45,6 +45,16 @@ public static class World
         return anim.runtimeAnimatorController;
     }
 
+    /// <summary>Builds objects as a scene holds them: awoken once all are wired.</summary>
+    public static void Scene(System.Action build) =>
+        UnityEngine.SceneManagement.SceneManager.BuildScene("Props", s => build());
+
+    public static T With<T>(string name, params System.Type[] before) where T : Component
+    {
+        GameObject go = new GameObject(name, before);
+        return go.AddComponent<T>();
+    }
+
     /// <summary>Aims from the head (after the app button) instead of the wand.</summary>
     public static void Gaze()
     {

@@ -7,7 +7,10 @@ namespace UnityEngine
 {
     public static class Time
     {
-        public static float deltaTime { get; private set; }
+        private static float s_DeltaTime;
+        internal static bool InFixedStep;
+        public static float fixedDeltaTime = 0.02f;
+        public static float deltaTime { get => InFixedStep ? fixedDeltaTime : s_DeltaTime; private set => s_DeltaTime = value; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
@@ -21,6 +24,7 @@ namespace UnityEngine
             deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0;
             frameCount = 0;
             timeScale = 1f;
+            InFixedStep = false;
         }
 
         internal static void Advance(float dt)

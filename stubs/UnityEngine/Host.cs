@@ -1,6 +1,7 @@
 // Stand-in for the engine's player loop (UnityEngine). Not an engine API: the host (the start
-// example, the tests) calls Host.Frame(deltaTime) to run one frame: scene loads, Start, Update,
-// Invoke, coroutines, the engine's own components, LateUpdate, end-of-frame coroutines, destroys.
+// example, the tests) calls Host.Frame(deltaTime) to run one frame: scene loads, Start,
+// FixedUpdate, Update, Invoke, coroutines, the engine's own components, LateUpdate, end-of-frame
+// coroutines, destroys.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,6 +20,7 @@ namespace UnityEngine
         private static List<Routine> s_Routines = new List<Routine>();
         private static List<Timed> s_Timed = new List<Timed>();
         private static List<Object> s_DestroyQueue = new List<Object>();
+        private static float s_FixedTime;
         private static List<Component> s_Deferred;
         private static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
 
@@ -44,6 +46,7 @@ namespace UnityEngine
             s_Timed = new List<Timed>();
             s_DestroyQueue = new List<Object>();
             s_Deferred = null;
+            s_FixedTime = 0;
             QuitRequested = false;
             SystemLanguage = SystemLanguage.English;
             Time.Reset();
@@ -75,6 +78,12 @@ namespace UnityEngine
                     b.m_Started = true;
                     Send(b, "Start");
                 }
+            }
+            for (s_FixedTime += Time.deltaTime; s_FixedTime >= Time.fixedDeltaTime - 1e-6f; s_FixedTime -= Time.fixedDeltaTime)
+            {
+                Time.InFixedStep = true;
+                foreach (MonoBehaviour b in Live()) Send(b, "FixedUpdate");
+                Time.InFixedStep = false;
             }
             foreach (MonoBehaviour b in Live()) Send(b, "Update");
             RunTimed();

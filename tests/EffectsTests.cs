@@ -1,0 +1,104 @@
+using UnityEngine;
+using Xunit;
+
+public class EffectsTests
+{
+    private static float Alpha(Component c, string property = "_TintColor") =>
+        c.GetComponent<Renderer>().material.GetColor(property).a;
+
+    [Fact]
+    public void J27_LightAndGlowEffects()
+    {
+        World.Start(level: "Empty");
+        GlowEffect glow = null; GlowLight glowLight = null; SuitcaseGlow suitcaseGlow = null; GodRayFade rays = null;
+        SuitcaseLightBounce bounce = null; Bedroom_Godray godray = null; PulseSign pulse = null; PulseSign still = null;
+        AdditiveLight additive = null; Dimmer dimmer = null; GlowParticle sparkle = null; Suitcase suitcase = null;
+        int lightsDown = 0;
+        World.Scene(() =>
+        {
+            glow = World.With<GlowEffect>("Glow", typeof(MeshRenderer));
+            glow.intensityRange = new Vector2(0.5f, 1f);
+            glow.tint = Color.white;
+            glow.m_fadeDuration = 0.5f;
+            glowLight = World.With<GlowLight>("GlowLight", typeof(Light));
+            glowLight.spotLight = new GameObject("Spot", typeof(Light));
+            glowLight.spotLightIntensity = AnimationCurve.Linear(0, 0.9f, 1, 0.9f);
+            suitcaseGlow = World.With<SuitcaseGlow>("SuitcaseGlow");
+            suitcaseGlow.GlowRenderers = new[] { new GameObject("GlowQuad").AddComponent<MeshRenderer>() };
+            suitcaseGlow.kSuitcaseLidBone = new GameObject("Lid");
+            suitcaseGlow.kSuitcaseLidBone.transform.rotation = Quaternion.Euler(60, 0, 0);
+            rays = World.With<GodRayFade>("Rays", typeof(ParticleSystem));
+            rays.particles = rays.GetComponent<ParticleSystem>();
+            rays.GlowRenderers = new[] { rays.gameObject.AddComponent<MeshRenderer>() };
+            bounce = World.With<SuitcaseLightBounce>("Bounce");
+            bounce.lidBone = suitcaseGlow.kSuitcaseLidBone;
+            godray = World.With<Bedroom_Godray>("Godray", typeof(MeshRenderer));
+            godray.kPanRate = new Vector2(0, 1);
+            pulse = World.With<PulseSign>("Sign", typeof(MeshRenderer));
+            still = World.With<PulseSign>("DarkSign", typeof(MeshRenderer));
+            still.pulse = false;
+            additive = World.With<AdditiveLight>("Additive");
+            additive.transform.position = new Vector3(0, 2, 0);
+            additive.kRenderMesh = new GameObject("LightMesh").AddComponent<MeshRenderer>();
+            additive.kRenderQuad = new GameObject("LightQuad").transform;
+            dimmer = World.With<Dimmer>("Dimmer");
+            dimmer.Lights = new[] { new GameObject("Lamp").AddComponent<Light>() };
+            dimmer.Lights[0].intensity = 2f;
+            dimmer.Probes = new[] { new GameObject("Probe").AddComponent<ReflectionProbe>() };
+            dimmer.OnLightsDown.AddListener(() => lightsDown++);
+            suitcase = World.With<Suitcase>("Suitcase");
+            sparkle = World.With<GlowParticle>("Sparkle", typeof(ParticleSystem));
+            sparkle.suitCase = suitcase.gameObject;
+        });
+        Host.Frame(World.Frame);
+
+        Assert.Equal(Color.black, glow.GetComponent<Renderer>().material.GetColor("_TintColor"));
+        glow.enable();
+        Host.Frame(World.Frame);
+        float lit = Alpha(glow);
+        Assert.InRange(lit, 0.5f, 1f);
+        glow.fadeOut();
+        World.Wait(0.6f);
+        Assert.Equal(0f, Alpha(glow), 3);
+
+        glowLight.startGlowLight();
+        World.Wait(0.5f);
+        Assert.True(glowLight.GetComponent<Light>().intensity >= 2f);
+        Assert.True(glowLight.spotLight.GetComponent<Light>().intensity < 0.1f);
+
+        Renderer quad = suitcaseGlow.GlowRenderers[0];
+        suitcaseGlow.FadeIn();
+        World.Wait(1.1f);
+        Assert.Equal(0.65f, quad.material.color.a, 3);
+        Assert.Equal(-0.3f + 2f, suitcaseGlow.transform.localScale.y, 3);
+        Assert.Equal(-0.3f + 2f, bounce.transform.localScale.y, 3);
+        suitcaseGlow.FadeOut();
+        rays.FadeOut();
+        World.Wait(1f);
+        Assert.InRange(quad.material.color.a, 0.25f, 0.4f);
+        Assert.Equal(0.25f, Alpha(rays), 2);
+        Assert.False(rays.particles.isPlaying);
+        World.Wait(1.1f);
+        Assert.Equal(0f, quad.material.color.a, 3);
+        Assert.Equal(0f, Alpha(rays), 3);
+
+        Assert.Equal(Mathf.Sin(Time.time), godray.GetComponent<Renderer>().material.GetTextureOffset("_MainTex").y, 3);
+        Assert.Equal(Mathf.Abs(Mathf.Sin(Time.time)), pulse.GetComponent<Renderer>().material.GetColor("_TintColor").r, 3);
+        Assert.Equal(Color.black, still.GetComponent<Renderer>().material.GetColor("_TintColor"));
+        Assert.Equal((Vector4)new Vector3(0, 2, 0), additive.kRenderMesh.material.GetVector("_Position"));
+        World.Near(new Vector3(0, 10000, 0), additive.kRenderQuad.position, 0.1f);
+
+        dimmer.DimLights();
+        World.Wait(0.5f);
+        Assert.Equal(1f, dimmer.Lights[0].intensity, 1);
+        World.Wait(0.6f);
+        Assert.Equal(0f, dimmer.Lights[0].intensity);
+        Assert.Equal(Color.clear, RenderSettings.ambientSkyColor);
+        Assert.Equal(1, lightsDown);
+
+        Assert.False(sparkle.GetComponent<ParticleSystem>().isPlaying);
+        suitcase.State = Suitcase.SuitcaseState.Opening;
+        Host.Frame(World.Frame);
+        Assert.True(sparkle.GetComponent<ParticleSystem>().isPlaying);
+    }
+}
