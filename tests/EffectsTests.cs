@@ -101,4 +101,117 @@ public class EffectsTests
         Host.Frame(World.Frame);
         Assert.True(sparkle.GetComponent<ParticleSystem>().isPlaying);
     }
+
+    [Fact]
+    public void J28_MaterialFadesAndAnimations()
+    {
+        ContainerScene scene = World.Start(level: "Empty");
+        ColorLerper lerper = null; AnimateTransparency fade = null; MipMapDepthOfField focus = null; VanishingEffect vanish = null;
+        ShadowCardCurve card = null; ShadowCardFade cardFade = null; ApplyMaterialToAll apply = null; HoverPerlin hover = null;
+        ScrollAnimator scroll = null; WarningMessage warning = null; Material lerped = new Material((Shader)null);
+        lerped.SetColor("_EmissionColor", Color.black);
+        World.Scene(() =>
+        {
+            lerper = World.With<ColorLerper>("Lerper");
+            lerper.TargetMaterials = new[] { lerped };
+            lerper.TargetProperties = new[] { "_EmissionColor", "_Missing" };
+            lerper.Duration = 1f;
+            fade = World.With<AnimateTransparency>("Fade", typeof(MeshRenderer));
+            fade.GetComponent<Renderer>().sharedMaterial.color = new Color(1, 1, 1, 0.8f);
+            focus = World.With<MipMapDepthOfField>("Focus");
+            focus.AnimationDuration = 1f;
+            vanish = World.With<VanishingEffect>("Vanish");
+            vanish.kVanishingParticle = new GameObject("VanishParticle").AddComponent<ParticleSystem>();
+            vanish.kVanishingSmoke = new GameObject("VanishSmoke").AddComponent<ParticleSystem>();
+            card = World.With<ShadowCardCurve>("Card", typeof(MeshRenderer));
+            card.kAlphaCurve = AnimationCurve.Linear(0, 1, 1, 0);
+            cardFade = World.With<ShadowCardFade>("CardFade", typeof(MeshRenderer));
+            apply = World.With<ApplyMaterialToAll>("Apply", typeof(MeshRenderer));
+            apply.renderers = new Renderer[] { new GameObject("Other").AddComponent<MeshRenderer>() };
+            hover = World.With<HoverPerlin>("Hover");
+            hover.transform.position = new Vector3(0, 1, 0);
+            hover.RampUp = true;
+            scroll = World.With<ScrollAnimator>("Scroll");
+            World.Animated(scroll.gameObject, ("Closed", 1f, true), ("Open", 1f, true))
+                .AddTransition("Closed", "Open", trigger: "OpenTrigger").AddTransition("Open", "Closed", trigger: "CloseTrigger");
+            warning = World.With<WarningMessage>("Warning");
+            warning.GetComponent<MeshRenderer>().enabled = false;
+        });
+        Host.Frame(World.Frame);
+
+        scene.Blackout.gameObject.SetActive(true);
+        scene.Blackout.FadeOut();
+        World.Wait(0.5f);
+        Assert.Equal(0.5f, scene.Blackout.GetComponent<Renderer>().material.color.a, 1);
+        World.Wait(0.6f);
+        Assert.Equal(BlackoutShaderController.FadeState.Idle, scene.Blackout.State);
+        scene.Blackout.FadeIn();
+        World.Wait(1.1f);
+        Assert.False(scene.Blackout.gameObject.activeSelf);
+
+        lerper.LerpToColor(Color.black, Color.white);
+        World.Wait(0.5f);
+        Assert.Equal(0.5f, lerped.GetColor("_EmissionColor").r, 1);
+        Assert.False(lerped.HasProperty("_Missing"));
+        lerper.Reset();
+        Host.Frame(World.Frame);
+        Assert.Equal(Color.black, lerped.GetColor("_EmissionColor"));
+
+        Assert.Equal(0.8f, fade.toAlpha, 3);
+        fade.RampDown();
+        Host.Frame(World.Frame);
+        Assert.Equal(0f, fade.color.a, 3);
+        fade.RampUp();
+        World.Wait(0.35f);
+        Assert.Equal(0.4f, fade.color.a, 1);
+        World.Wait(0.4f);
+        Assert.Equal(0.8f, fade.color.a, 3);
+
+        focus.Animate(BasicAnimationState.Forward);
+        World.Wait(0.5f);
+        Assert.Equal(2.5f, Shader.GetGlobalFloat("_LODLevel"), 1);
+        World.Wait(0.6f);
+        Assert.Equal(BasicAnimationState.Stopped, focus.state);
+        Assert.Equal(5f, focus.LOD);
+        focus.Animate(BasicAnimationState.Backwards);
+        World.Wait(1.1f);
+        Assert.Equal(0f, focus.LOD);
+
+        vanish.kVanish = true;
+        Host.Frame(World.Frame);
+        Assert.True(vanish.kVanishingSmoke.isPlaying);
+        World.Wait(0.5f);
+        Assert.False(vanish.kVanish || vanish.kVanishingParticle.isPlaying);
+
+        card.Animate(2f);
+        World.Wait(1f);
+        Assert.Equal(0.5f, Alpha(card, "_Color"), 1);
+        World.Wait(1.1f);
+        Assert.Equal(0f, Alpha(card, "_Color"), 3);
+        cardFade.Fade = 0.3f;
+        Assert.Equal(0.3f, Alpha(cardFade, "_Color"), 3);
+
+        Assert.Same(apply.GetComponent<Renderer>().material, apply.renderers[0].sharedMaterial);
+        World.Near(new Vector3(0, 1, 0), hover.transform.position, 0.021f);
+        Assert.NotEqual(new Vector3(0, 1, 0), hover.transform.position);
+
+        scroll.Open();
+        Host.Frame(World.Frame);
+        Assert.True(scroll.IsOpen && scroll.Anim.GetCurrentAnimatorStateInfo(0).IsName("Open"));
+        scroll.Close();
+        Host.Frame(World.Frame);
+        Assert.True(scroll.Anim.GetCurrentAnimatorStateInfo(0).IsName("Closed"));
+
+        MeshRenderer sign = warning.GetComponent<MeshRenderer>();
+        warning.Show();
+        World.Wait(0.2f);
+        Assert.False(sign.enabled);
+        World.Wait(0.1f);
+        Assert.True(sign.enabled);
+        World.Wait(1f);
+        Assert.Equal(1f, warning.kCurrentValue);
+        warning.Hide();
+        World.Wait(0.3f);
+        Assert.False(sign.enabled);
+    }
 }
