@@ -179,7 +179,7 @@ namespace UnityEngine
             set { this = Euler(value); }
         }
 
-        private static float Wrap(float a) { a %= 360f; if (a < 0) a += 360f; if (a >= 359.9999f) a = 0; return a; }
+        private static float Wrap(float a) { a %= 360f; if (a < 0) a += 360f; return a >= 359.9999f || a == 0 ? 0f : a; }
 
         public static Quaternion Inverse(Quaternion q)
         {
