@@ -45,12 +45,7 @@ public class KitTests
         int won = 0;
         World.Scene(() =>
         {
-            drawer = World.With<Drawer>("Drawer");
-            drawer.transform.position = new Vector3(0, -1, 1);
-            World.Animated(drawer.gameObject, ("IdleClosed", 1f, true), ("Opening", 0.5f, false), ("IdleOpen", 1f, true), ("Closing", 0.5f, false))
-                .AddTransition("IdleClosed", "Opening", trigger: "Open").AddTransition("Opening", "IdleOpen")
-                .AddTransition("IdleOpen", "Closing", trigger: "Close").AddTransition("Closing", "IdleClosed");
-            drawer.kAnimator = drawer.GetComponent<Animator>();
+            drawer = World.Drawer(new Vector3(0, -1, 1));
             puzzle = World.With<BasePuzzle>("Puzzle");
             puzzle.drawer = drawer;
             puzzle.scroll = new GameObject("Scroll");

@@ -40,12 +40,7 @@ public class Shed
             .AddTransition("Idle", "Zoom", trigger: "OnClick").AddTransition("Zoom", "Idle")
             .AddTransition(null, "Hidden", trigger: "Disappear").AddTransition("Hidden", "Idle", trigger: "Appear");
 
-        Drawer = ContainerScene.Make<Drawer>("Drawer");
-        Drawer.transform.position = new Vector3(0.8f, -0.7f, 1f);
-        World.Animated(Drawer.gameObject, ("IdleClosed", 1f, true), ("Opening", 0.5f, false), ("IdleOpen", 1f, true), ("Closing", 0.5f, false))
-            .AddTransition("IdleClosed", "Opening", trigger: "Open").AddTransition("Opening", "IdleOpen")
-            .AddTransition("IdleOpen", "Closing", trigger: "Close").AddTransition("Closing", "IdleClosed");
-        Drawer.kAnimator = Drawer.GetComponent<Animator>();
+        Drawer = World.Drawer(new Vector3(0.8f, -0.7f, 1f));
 
         Book = World.Box<PuzzleScroll>("Spellbook", new Vector3(0, -0.6f, 1.5f), new Vector3(0.6f, 0.1f, 0.4f));
         World.Animated(Book.gameObject, ("spellBook_idle", 1f, true), ("spellBook_open", 0.5f, false), ("spellBook_openIdle", 1f, true),

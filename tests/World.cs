@@ -77,6 +77,18 @@ public static class World
         Click();
     }
 
+    /// <summary>A drawer with the animator states Drawer waits on.</summary>
+    public static Drawer Drawer(Vector3 position)
+    {
+        Drawer drawer = With<Drawer>("Drawer");
+        drawer.transform.position = position;
+        Animated(drawer.gameObject, ("IdleClosed", 1f, true), ("Opening", 0.5f, false), ("IdleOpen", 1f, true), ("Closing", 0.5f, false))
+            .AddTransition("IdleClosed", "Opening", trigger: "Open").AddTransition("Opening", "IdleOpen")
+            .AddTransition("IdleOpen", "Closing", trigger: "Close").AddTransition("Closing", "IdleClosed");
+        drawer.kAnimator = drawer.GetComponent<Animator>();
+        return drawer;
+    }
+
     /// <summary>An instruction scroll with the animator states GenericScroll waits on.</summary>
     public static GenericScroll Scroll(string name, Vector3 position)
     {

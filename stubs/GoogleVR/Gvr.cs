@@ -91,14 +91,11 @@ public class GvrAudioSource : MonoBehaviour
     public float volume = 1f, pitch = 1f, gainDb;
     public AudioClip clip { get => m_Playback.clip; set => m_Playback.clip = value; }
     public bool loop { get => m_Playback.loop; set => m_Playback.loop = value; }
-    public bool isPlaying => m_Playback.isPlaying || Time.time < m_OneShotEnd - 1e-5f;
-    public float time { get => m_Playback.time; set => m_Playback.time = value; }
-    private float m_OneShotEnd = -1;
+    public bool isPlaying => m_Playback.isPlaying;
+    public float time => m_Playback.time;
     public void Play() => m_Playback.Play(0);
     public void PlayDelayed(float delay) => m_Playback.Play(delay);
-    public void PlayOneShot(AudioClip c) => m_OneShotEnd = Time.time + c.length;
-    public void Stop() { m_Playback.Stop(); m_OneShotEnd = -1; }
-    public void Pause() => m_Playback.Pause();
-    public void UnPause() => m_Playback.UnPause();
+    public void PlayOneShot(AudioClip c) => m_Playback.PlayOneShot(c);
+    public void Stop() => m_Playback.Stop();
     private void OnDisable() => Stop();
 }

@@ -43,58 +43,44 @@ namespace UnityEngine
     // The time-keeping both kinds of source share.
     internal class Playback
     {
-        private float startAt = -1, pausedAt = -1;
+        private float startAt = -1, oneShotEnd = -1;
         public AudioClip clip;
         public bool loop;
 
-        public void Play(float delay) { startAt = Time.time + delay; pausedAt = -1; }
-        public void Stop() { startAt = -1; pausedAt = -1; }
-        public void Pause() { if (isPlaying) pausedAt = Time.time; }
-        public void UnPause() { if (pausedAt >= 0) { startAt += Time.time - pausedAt; pausedAt = -1; } }
+        public void Play(float delay) { startAt = Time.time + delay; }
+        public void PlayOneShot(AudioClip c) { oneShotEnd = Time.time + c.length; }
+        public void Stop() { startAt = -1; oneShotEnd = -1; }
 
-        public bool isPlaying
-        {
-            get
-            {
-                if (startAt < 0 || pausedAt >= 0 || Object.IsNull(clip)) return false;
-                return loop || Time.time < startAt + clip.length - 1e-5f;
-            }
-        }
+        public bool isPlaying =>
+            Time.time < oneShotEnd - 1e-5f ||
+            startAt >= 0 && !Object.IsNull(clip) && (loop || Time.time < startAt + clip.length - 1e-5f);
 
         public float time
         {
             get
             {
                 if (startAt < 0 || Object.IsNull(clip)) return 0;
-                float t = Math.Max(0, (pausedAt >= 0 ? pausedAt : Time.time) - startAt);
+                float t = Math.Max(0, Time.time - startAt);
                 return loop && clip.length > 0 ? t % clip.length : Math.Min(t, clip.length);
             }
-            set { if (startAt >= 0) startAt = (pausedAt >= 0 ? pausedAt : Time.time) - value; }
         }
     }
 
     public class AudioSource : Behaviour, IEngineActivation
     {
         private readonly Playback m_Playback = new Playback();
-        public float volume = 1f, pitch = 1f, spatialBlend, minDistance = 1f, maxDistance = 500f, panStereo;
-        public bool mute, spatialize, bypassEffects;
-        public int priority = 128;
+        public float volume = 1f, pitch = 1f, spatialBlend, minDistance = 1f, maxDistance = 500f;
+        public bool spatialize;
         public Audio.AudioMixerGroup outputAudioMixerGroup;
 
         public AudioClip clip { get => m_Playback.clip; set => m_Playback.clip = value; }
         public bool loop { get => m_Playback.loop; set => m_Playback.loop = value; }
-        public bool isPlaying => m_Playback.isPlaying || Time.time < m_OneShotEnd - 1e-5f;
-        public float time { get => m_Playback.time; set => m_Playback.time = value; }
-        private float m_OneShotEnd = -1;
+        public bool isPlaying => m_Playback.isPlaying;
+        public float time => m_Playback.time;
 
         public void Play() => m_Playback.Play(0);
         public void PlayDelayed(float delay) => m_Playback.Play(delay);
-        public void PlayOneShot(AudioClip c) => PlayOneShot(c, 1f);
-        public void PlayOneShot(AudioClip c, float volumeScale) => m_OneShotEnd = Time.time + c.length;
-        public void Stop() { m_Playback.Stop(); m_OneShotEnd = -1; }
-        public void Pause() => m_Playback.Pause();
-        public void UnPause() => m_Playback.UnPause();
-
+        public void Stop() => m_Playback.Stop();
 
         void IEngineActivation.OnActivated() { }
         void IEngineActivation.OnDeactivated() => Stop();
