@@ -73,8 +73,6 @@ namespace UnityEngine
         public float normalizedTime => m_Length > 0 ? m_Time / m_Length : 1f;
         public bool loop => m_Loop;
         public float speed => m_Speed;
-        public int shortNameHash => m_Name?.GetHashCode() ?? 0;
-        public int fullPathHash => ("Base Layer." + m_Name).GetHashCode();
     }
 
     public class Animator : Behaviour, IEngineTick, IEngineActivation
@@ -88,13 +86,10 @@ namespace UnityEngine
         private float m_Time;
 
         public void SetTrigger(string name) => m_Triggers.Add(name);
-        public void ResetTrigger(string name) => m_Triggers.Remove(name);
         public void SetBool(string name, bool value) => m_Bools[name] = value;
         public bool GetBool(string name) => m_Bools.TryGetValue(name, out bool v) && v;
         public void SetFloat(string name, float value) => m_Floats[name] = value;
         public float GetFloat(string name) => m_Floats.TryGetValue(name, out float v) ? v : 0f;
-        public void SetInteger(string name, int value) => m_Floats[name] = value;
-        public int GetInteger(string name) => (int)GetFloat(name);
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
@@ -207,6 +202,5 @@ namespace UnityEngine
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 }

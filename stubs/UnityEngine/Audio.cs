@@ -89,7 +89,6 @@ namespace UnityEngine
     public class AudioLowPassFilter : Behaviour
     {
         public float cutoffFrequency = 5000f;
-        public float lowpassResonanceQ = 1f;
     }
 
     public class AudioListener : Behaviour { }

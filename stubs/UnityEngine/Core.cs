@@ -59,9 +59,7 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => s_Held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key);
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
         /// <summary>Host: presses or releases a key; the Down or Up flag lasts to the end of the frame.</summary>
         public static void SetKey(KeyCode key, bool pressed)
@@ -98,7 +96,6 @@ namespace UnityEngine
         public static ThreadPriority backgroundLoadingPriority = ThreadPriority.Normal;
         /// <summary>The folder the build copies the game's data into: the output folder.</summary>
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
-        public static string streamingAssetsPath => System.IO.Path.Combine(dataPath, "assets");
         public static SystemLanguage systemLanguage => Host.SystemLanguage;
         public static void Quit()
         {
@@ -145,7 +142,6 @@ namespace UnityEngine
         private static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
         public int value;
         public static int NameToLayer(string name) => Array.IndexOf(s_Names, name) is int i && i >= 0 && name != "" ? i : -1;
-        public static string LayerToName(int layer) => layer >= 0 && layer < s_Names.Length ? s_Names[layer] : "";
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
     }

@@ -341,8 +341,6 @@ namespace UnityEngine
             foreach (Routine r in s_Routines.Where(r => r.owner == (object)owner).ToList()) End(r, false);
         }
 
-        internal static bool IsDone(Coroutine c) => c.routine is Routine r && r.done;
-
         private static void End(Routine r, bool resumeParent)
         {
             r.done = true;
@@ -556,6 +554,5 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation = true;
     }
 }

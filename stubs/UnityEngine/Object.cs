@@ -208,15 +208,12 @@ namespace UnityEngine
         }
         public void StopCoroutine(Coroutine routine) => Host.StopCoroutine(this, routine, null);
         public void StopCoroutine(IEnumerator routine) => Host.StopCoroutine(this, null, routine);
-        public void StopAllCoroutines() => Host.StopCoroutines(this);
 
         public void Invoke(string methodName, float time) => Host.Invoke(this, methodName, time, -1);
-        public void InvokeRepeating(string methodName, float time, float rate) => Host.Invoke(this, methodName, time, rate);
         public void CancelInvoke() => Host.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => Host.CancelInvoke(this, methodName);
         public bool IsInvoking(string methodName) => Host.IsInvoking(this, methodName);
 
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object
@@ -247,7 +244,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public class CreateAssetMenuAttribute : Attribute
     {
-        public string fileName, menuName;
-        public int order;
+        public string menuName;
     }
 }

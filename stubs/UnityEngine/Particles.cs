@@ -23,7 +23,6 @@ namespace UnityEngine
         {
             public Vector3 position, velocity;
             public float lifetime, startLifetime, startSize;
-            public float remainingLifetime { get => lifetime; set => lifetime = value; }
         }
 
         public struct EmitParams
@@ -51,7 +50,6 @@ namespace UnityEngine
             internal ParticleSystem ps;
             public bool enabled { get => ps.m_EmissionEnabled; set => ps.m_EmissionEnabled = value; }
             public MinMaxCurve rate { get => ps.m_Rate; set => ps.m_Rate = value.constant; }
-            public MinMaxCurve rateOverTime { get => ps.m_Rate; set => ps.m_Rate = value.constant; }
         }
 
         public struct ShapeModule
@@ -86,9 +84,7 @@ namespace UnityEngine
         public ShapeModule shape => new ShapeModule { ps = this };
 
         public bool isPlaying => m_Playing && !m_Paused;
-        public bool isPaused => m_Paused;
         public bool isStopped => !m_Playing && m_Particles.Count == 0;
-        public bool isEmitting => m_Playing;
         public int particleCount => m_Particles.Count;
         public float time => m_Time;
 
@@ -137,11 +133,6 @@ namespace UnityEngine
             int n = Math.Min(particles.Length, m_Particles.Count);
             m_Particles.CopyTo(0, particles, 0, n);
             return n;
-        }
-        public void SetParticles(Particle[] particles, int size)
-        {
-            m_Particles.Clear();
-            m_Particles.AddRange(particles.Take(size));
         }
 
         void IEngineTick.Tick(float dt)

@@ -19,7 +19,6 @@ namespace UnityEngine
     public abstract class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
 
         // Intersection in the collider's own space, where the direction is not normalised.
         internal abstract bool LocalHit(Vector3 o, Vector3 d, out float t, out Vector3 normal);
@@ -131,7 +130,6 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh;
-        public bool convex;
         internal override Bounds LocalBounds => sharedMesh != null ? sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.zero);
         internal override bool LocalHit(Vector3 o, Vector3 d, out float t, out Vector3 normal)
         {

@@ -13,17 +13,13 @@ namespace UnityEngine
         public static Shader Find(string name) => new Shader { name = name };
         public static void SetGlobalFloat(string name, float value) => s_Globals[name] = value;
         public static void SetGlobalTexture(string name, Texture value) => s_Globals[name] = value;
-        public static void SetGlobalVector(string name, Vector4 value) => s_Globals[name] = value;
-        public static void SetGlobalColor(string name, Color value) => s_Globals[name] = value;
         public static float GetGlobalFloat(string name) => s_Globals.TryGetValue(name, out object v) && v is float f ? f : 0f;
-        public static Texture GetGlobalTexture(string name) => s_Globals.TryGetValue(name, out object v) ? v as Texture : null;
     }
 
     public class Material : Object
     {
         private readonly Dictionary<string, object> m_Values;
         public Shader shader;
-        public int renderQueue = -1;
 
         public Material(Shader shader) { this.shader = shader; m_Values = new Dictionary<string, object>(); }
         public Material(Material source)
@@ -38,21 +34,17 @@ namespace UnityEngine
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
 
         public void SetColor(string name, Color value) => m_Values[name] = value;
         public Color GetColor(string name) => Get<Color>(name);
         public void SetFloat(string name, float value) => m_Values[name] = value;
         public float GetFloat(string name) => Get<float>(name);
-        public void SetInt(string name, int value) => m_Values[name] = (float)value;
         public void SetVector(string name, Vector4 value) => m_Values[name] = value;
         public Vector4 GetVector(string name) => Get<Vector4>(name);
         public void SetTexture(string name, Texture value) => m_Values[name] = value;
         public Texture GetTexture(string name) => Get<Texture>(name);
         public void SetTextureOffset(string name, Vector2 value) => m_Values[name + "_ST.offset"] = value;
         public Vector2 GetTextureOffset(string name) => Get<Vector2>(name + "_ST.offset");
-        public void EnableKeyword(string k) => m_Values["keyword:" + k] = true;
-        public void DisableKeyword(string k) => m_Values.Remove("keyword:" + k);
     }
 
     public class Renderer : Component
@@ -60,7 +52,6 @@ namespace UnityEngine
         private Material[] m_Shared = { new Material((Shader)null) { name = "Default-Material" } };
         private bool m_Instanced;
         public bool enabled = true;
-        public int sortingOrder;
 
         public Material sharedMaterial
         {
@@ -115,7 +106,6 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         public float startWidth, endWidth;
-        public int positionCount;
     }
 
     public class TrailRenderer : Renderer
@@ -136,8 +126,6 @@ namespace UnityEngine
         public virtual int height { get; set; }
         public TextureWrapMode wrapMode;
         public FilterMode filterMode = FilterMode.Bilinear;
-        public float mipMapBias;
-        public int anisoLevel = 1;
         public IntPtr GetNativeTexturePtr() => new IntPtr(GetInstanceID());
     }
 
@@ -153,7 +141,6 @@ namespace UnityEngine
         }
         public Color GetPixel(int x, int y) => m_Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = c; }
-        public Color[] GetPixels() => (Color[])m_Pixels.Clone();
         public void SetPixels(Color[] colors) { if (colors.Length != m_Pixels.Length) throw new ArgumentException("Array size must be at least width*height"); Array.Copy(colors, m_Pixels, colors.Length); }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
@@ -189,7 +176,6 @@ namespace UnityEngine
     {
         public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, aspect = 1f;
         public int pixelWidth = 1920, pixelHeight = 1080;
-        public Color backgroundColor;
         /// <summary>The enabled camera tagged MainCamera.</summary>
         public static Camera main => Host.Objects.Where(g => g.activeInHierarchy && g.tag == "MainCamera")
             .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
@@ -208,14 +194,12 @@ namespace UnityEngine
         private Vector3[] m_Vertices = new Vector3[0];
         public int[] triangles = new int[0];
         public Vector2[] uv = new Vector2[0], uv2 = new Vector2[0], uv3 = new Vector2[0];
-        public Vector3[] normals = new Vector3[0];
         public Bounds bounds;
         public Vector3[] vertices
         {
             get => (Vector3[])m_Vertices.Clone();
             set { m_Vertices = (Vector3[])value.Clone(); RecalculateBounds(); }
         }
-        public int vertexCount => m_Vertices.Length;
         public void RecalculateBounds()
         {
             if (m_Vertices.Length == 0) { bounds = new Bounds(); return; }
@@ -223,7 +207,6 @@ namespace UnityEngine
             foreach (Vector3 v in m_Vertices) b.Encapsulate(v);
             bounds = b;
         }
-        public void RecalculateNormals() { }
     }
 
     public class MeshFilter : Component
@@ -244,7 +227,6 @@ namespace UnityEngine
 
     public class WindZone : Component
     {
-        public float windMain, windTurbulence, windPulseMagnitude, windPulseFrequency, radius = 20f;
     }
 
     public static class GL
@@ -255,5 +237,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
+    // GameManager imports this namespace but calls nothing in it.
+    internal static class RenderingNamespace { }
 }

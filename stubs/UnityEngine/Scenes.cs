@@ -18,11 +18,6 @@ namespace UnityEngine.SceneManagement
         public string name => m_Name;
         public bool isLoaded => handle != 0 && SceneManager.s_Loaded.Contains(handle);
         public bool IsValid() => handle != 0;
-        public GameObject[] GetRootGameObjects()
-        {
-            int h = handle;
-            return Host.Objects.Where(g => g.m_Scene.handle == h && g.transform.parent == null).ToArray();
-        }
         public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
         public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
         public override bool Equals(object o) => o is Scene s && s.handle == handle;
@@ -56,7 +51,6 @@ namespace UnityEngine.SceneManagement
             LevelLoadTime = 0;
         }
 
-        public static int sceneCount => s_Loaded.Count;
         public static Scene GetActiveScene() => s_Active;
         public static bool SetActiveScene(Scene s) { s_Active = s; return true; }
 
@@ -67,8 +61,6 @@ namespace UnityEngine.SceneManagement
             return s;
         }
 
-        public static Scene GetSceneByName(string name) =>
-            s_Named.TryGetValue(name, out Scene found) && s_Loaded.Contains(found.handle) ? found : default(Scene);
         private static readonly Dictionary<string, Scene> s_Named = new Dictionary<string, Scene>();
 
         /// <summary>Host: builds a scene's objects now, awaking them once the builder returns.</summary>
