@@ -11,27 +11,15 @@ public class ShadowCardFade : MonoBehaviour
 
     public float Fade
     {
-        get
-        {
-            return Card.GetColor("_Color").a;
-        }
         set
-        {
-            Color color = Card.GetColor("_Color");
-            color.a = value;
-            Card.SetColor("_Color", color);
-        }
-    }
-
-    private Material Card
-    {
-        get
         {
             if (material == null)
             {
                 material = GetComponent<Renderer>().material;
             }
-            return material;
+            Color color = material.GetColor("_Color");
+            color.a = value;
+            material.SetColor("_Color", color);
         }
     }
 }
