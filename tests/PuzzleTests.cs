@@ -195,6 +195,7 @@ public class PuzzleTests
         Assert.False(puzzle.kMusicBox.kParticleA.isPlaying);
         World.Wait(0.5f);
         Assert.False(puzzle.kMusicBox.kParticleA.isPlaying);
+        Assert.True(puzzle.kMusicBox.kParticleA.time > 1.5f);
         Assert.True(World.WaitFor(() => scene.VO.VOHasPlayed(VOManager.VO.VO_17_THUNDERBIRD_PUZZLE_OUTRO), 2f));
         Assert.True(World.WaitFor(() => scene.Player.Progression.PuzzleHasBeenCompleted(EBeastPuzzle.Thunderbird), 5f));
     }
