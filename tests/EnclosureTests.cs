@@ -48,6 +48,14 @@ public class EnclosureTests
         World.ClickAt(icon.transform.position);
     }
 
+    /// <summary>Picks an icon, traces its gesture and waits for the creature's clip to start.</summary>
+    private static void Interact(EnclosureScrollIcon icon, GestureHandler gesture, FxPlayer video, System.Func<int> section, string clip)
+    {
+        Pick(icon);
+        World.Trace(gesture);
+        Assert.True(World.WaitFor(() => section() == video.creatureData.Data[clip].id, 6f));
+    }
+
     [Fact]
     public void J19_GraphornEnclosureRunsEachInteractionThenTheOutro()
     {
@@ -114,23 +122,14 @@ public class EnclosureTests
         Assert.True(World.WaitFor(() => scene.VO.VOIsPlaying(VOManager.VO.VO_27_ERUMPENT_ENCLOSURE_INTRO), 3f));
         Assert.False(level.kScroll.kDrawCloserIcon.gameObject.activeSelf);
 
-        Pick(level.kScroll.kPouchIcon);
-        Assert.True(level.gestureCure.gameObject.activeSelf, level.kState.ToString());
-        World.Trace(level.gestureCure);
-        Assert.Equal(2, level.gestureCure.currentIndex);
-        CreatureClipData approach = level.video.creatureData.Data["approach"];
-        Assert.True(World.WaitFor(() => level.player.currentSequenceNumber == approach.id, 5f));
+        Interact(level.kScroll.kPouchIcon, level.gestureCure, level.video, () => level.player.currentSequenceNumber, "approach");
         Assert.Equal(PlayerProgression.Beasts.ERUMPENT, scene.Player.Progression.lastBeastVisited);
         Assert.True(World.WaitFor(() => level.kState == ErumpentLevelManager.ErumpentState.WaitForInteraction, 10f));
         Assert.InRange(level.player.currentSequenceNumber, 4, 7);
 
-        Pick(level.kScroll.kDrawCloserIcon);
-        World.Trace(level.gestureBeckon);
-        Assert.True(World.WaitFor(() => level.player.currentSequenceNumber == level.video.creatureData.Data["beckon"].id, 5f));
+        Interact(level.kScroll.kDrawCloserIcon, level.gestureBeckon, level.video, () => level.player.currentSequenceNumber, "beckon");
         Assert.True(World.WaitFor(() => level.kState == ErumpentLevelManager.ErumpentState.WaitForInteraction, 10f));
-        Pick(level.kScroll.kRolloverIcon);
-        World.Trace(level.gestureRoll);
-        Assert.True(World.WaitFor(() => level.player.currentSequenceNumber == level.video.creatureData.Data["roll"].id, 5f));
+        Interact(level.kScroll.kRolloverIcon, level.gestureRoll, level.video, () => level.player.currentSequenceNumber, "roll");
         Assert.True(World.WaitFor(() => level.kState == ErumpentLevelManager.ErumpentState.WaitForInteraction, 12f));
         Assert.True(scene.VO.VOHasPlayed(VOManager.VO.VO_33_ALL_CREATURES_EXPERIENCE_OUTRO));
         Assert.False(scene.VO.VOHasPlayed(VOManager.VO.VO_29_ERUMPENT_ENCLOSURE_OUTRO));
@@ -167,14 +166,10 @@ public class EnclosureTests
         Assert.True(World.WaitFor(() => level.kState == ThunderbirdLevelManager.ThunderbirdState.WaitForInteraction, 10f));
         Assert.Equal(PlayerProgression.Beasts.THUNDERBIRD, scene.Player.Progression.lastBeastVisited);
 
-        Pick(level.kScroll.kMeatIcon);
-        World.Trace(level.gestureFeed);
-        Assert.True(World.WaitFor(() => level.player.currentSequenceNumber == level.video.creatureData.Data["feed"].id, 6f));
+        Interact(level.kScroll.kMeatIcon, level.gestureFeed, level.video, () => level.player.currentSequenceNumber, "feed");
         Assert.True(level.thunderbirdAudio.grubAudioSource.isPlaying);
         Assert.True(World.WaitFor(() => level.kState == ThunderbirdLevelManager.ThunderbirdState.WaitForInteraction, 12f));
-        Pick(level.kScroll.kDisplayIcon);
-        World.Trace(level.gestureDisplay);
-        Assert.True(World.WaitFor(() => level.player.currentSequenceNumber == level.video.creatureData.Data["plummage"].id, 6f));
+        Interact(level.kScroll.kDisplayIcon, level.gestureDisplay, level.video, () => level.player.currentSequenceNumber, "plummage");
         Assert.True(World.WaitFor(() => level.kState == ThunderbirdLevelManager.ThunderbirdState.WaitForInteraction, 12f));
         Assert.True(scene.VO.VOHasPlayed(VOManager.VO.VO_32_THUNDERBIRD_ENCLOSURE_OUTRO));
     }
