@@ -58,14 +58,6 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T original) where T : Object => (T)Host.Clone(original, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Host.Clone(original, parent);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T copy = (T)Host.Clone(original, null);
-            Transform t = copy is Component c ? c.transform : (copy as GameObject)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return copy;
-        }
     }
 
     public sealed class GameObject : Object
