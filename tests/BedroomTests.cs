@@ -3,45 +3,10 @@ using Xunit;
 
 public class BedroomTests
 {
-    private static BedroomLevelManager Bedroom(ContainerScene scene)
-    {
-        Suitcase suitcase = World.Box<Suitcase>("Suitcase", new Vector3(0, 0, 2), new Vector3(1, 1, 1));
-        World.Animated(suitcase.gameObject, ("Idle", 1f, true), ("Opening", 1f, false), ("SuitcaseOpened", 1f, true))
-            .AddTransition("Idle", "Opening", trigger: "OpenCase")
-            .AddTransition("Opening", "SuitcaseOpened")
-            .AddTransition(null, "SuitcaseOpened", trigger: "SkipToOpen")
-            ["Opening"].AddEvent(0f, "SuitcaseOpenStart");
-        SuitcaseGlow glow = ContainerScene.Make<SuitcaseGlow>("Glow");
-        glow.kSuitcaseLidBone = new GameObject("Lid");
-        glow.kSuitcaseLidBone.transform.rotation = Quaternion.Euler(60, 0, 0);
-        GlowLight glowLight = ContainerScene.Make<GlowLight>("GlowLight");
-        glowLight.gameObject.AddComponent<Light>();
-        glowLight.spotLight = new GameObject("Spot", typeof(Light));
-        suitcase.GlowEffect = glow;
-        suitcase.suitCaseGlowLight = glowLight;
-
-        BedroomLevelManager bedroom = ContainerScene.Make<BedroomLevelManager>("BedroomLevelManager");
-        suitcase.manager = bedroom;
-        bedroom.BedroomSuitcase = suitcase;
-        bedroom.GlowEffect = glow;
-        bedroom.godRayFade = ContainerScene.Make<GodRayFade>("GodRays");
-        bedroom.godRayFade.particles = bedroom.godRayFade.gameObject.AddComponent<ParticleSystem>();
-        bedroom.BlackoutController = ContainerScene.Make<BlackoutShaderController>("BedroomBlackout");
-        bedroom.BlackoutController.gameObject.AddComponent<MeshRenderer>();
-        bedroom.helpIcon = ContainerScene.Make<FxPlayer>("HelpIcon");
-        bedroom.helpIcon.path = "Title.y4m";
-        bedroom.helpIcon.target = bedroom.helpIcon.gameObject.AddComponent<MeshRenderer>();
-        bedroom.tintColour = Color.white;
-        return bedroom;
-    }
-
     private static ContainerScene StartInBedroom(out BedroomLevelManager bedroom)
     {
         ContainerScene scene = World.Start(level: "Bedroom");
-        BedroomLevelManager built = null;
-        World.OnLevel(scene, "Bedroom", () => built = Bedroom(scene));
-        Assert.True(World.WaitFor(() => built != null));
-        bedroom = built;
+        bedroom = World.Level<BedroomLevelManager>(scene);
         return scene;
     }
 
@@ -90,9 +55,7 @@ public class BedroomTests
         ContainerScene scene = World.Start(level: "Bedroom");
         scene.Player.Progression.RegisterLevelVisit(PlayerProgression.LevelLabel.BEDROOM);
         scene.Player.Progression.BedroomSuitcaseOpen = true;
-        BedroomLevelManager bedroom = null;
-        World.OnLevel(scene, "Bedroom", () => bedroom = Bedroom(scene));
-        Assert.True(World.WaitFor(() => bedroom != null));
+        BedroomLevelManager bedroom = World.Level<BedroomLevelManager>(scene);
         World.Wait(0.5f);
         Assert.Equal(Suitcase.SuitcaseState.Opened, bedroom.BedroomSuitcase.State);
         Assert.Equal(BedroomLevelManager.InternalState.MOMENT_OF_REFLECTION, bedroom.currentState);

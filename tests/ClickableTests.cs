@@ -5,7 +5,7 @@ public class ClickableTests
 {
     private static RuntimeAnimatorController IdleAnd(GameObject go, params string[] triggers)
     {
-        RuntimeAnimatorController c = World.Animated(go, ("Idle", 1f, true));
+        RuntimeAnimatorController c = ContainerScene.Animated(go, ("Idle", 1f, true));
         foreach (string t in triggers)
         {
             c.AddState(t + "Anim", 1f);
@@ -23,14 +23,14 @@ public class ClickableTests
         Scroll scroll = null; BoxCollider mandrakePot = null;
         World.Scene(() =>
         {
-            glass = World.Box<MagnifyingGlass>("Glass", new Vector3(-1, 0, 3), Vector3.one * 0.4f);
+            glass = ContainerScene.Box<MagnifyingGlass>("Glass", new Vector3(-1, 0, 3), Vector3.one * 0.4f);
             IdleAnd(glass.gameObject, "OnClick", "Appear", "Disappear");
             glass.gameObject.AddComponent<GvrAudioSource>().clip = ContainerScene.Clip("glass");
             glass.kShadowCard = World.With<ShadowCardCurve>("GlassShadow", typeof(MeshRenderer));
             glass.kShadowCard.kAlphaCurve = AnimationCurve.Linear(0, 1, 1, 0);
-            toy = World.Box<ClickableAnimator>("Toy", new Vector3(0, 0, 3), Vector3.one * 0.4f);
+            toy = ContainerScene.Box<ClickableAnimator>("Toy", new Vector3(0, 0, 3), Vector3.one * 0.4f);
             IdleAnd(toy.gameObject, "OnClick");
-            multi = World.Box<ClickableMultiAnimator>("Multi", new Vector3(1, 0, 3), Vector3.one * 0.4f);
+            multi = ContainerScene.Box<ClickableMultiAnimator>("Multi", new Vector3(1, 0, 3), Vector3.one * 0.4f);
             IdleAnd(multi.gameObject, "Hop", "Spin");
             multi.accompanyingSoundSource = multi.gameObject.AddComponent<GvrAudioSource>();
             multi.animations = new[]
@@ -38,7 +38,7 @@ public class ClickableTests
                 new AnimationData { triggerName = "Hop", accompanyingSound = ContainerScene.Clip("hop") },
                 new AnimationData { triggerName = "Spin", accompanyingSound = ContainerScene.Clip("spin") },
             };
-            mandrakePot = World.Box<BoxCollider>("MandrakePot", new Vector3(0, 1, 3), Vector3.one * 0.4f);
+            mandrakePot = ContainerScene.Box<BoxCollider>("MandrakePot", new Vector3(0, 1, 3), Vector3.one * 0.4f);
             mandrake = mandrakePot.gameObject.AddComponent<MandrakeClick>();
             mandrake.video = Enclosures.Video<GraphornClips>("Title");
             mandrake.mandrakeAudio = mandrake.gameObject.AddComponent<GvrAudioSource>();
@@ -48,9 +48,9 @@ public class ClickableTests
             icon = World.With<SpellBook_Icon>("Icon", typeof(MeshRenderer));
             icon.particleOnSelected = new GameObject("Selected").AddComponent<ParticleSystem>();
             icon.textureOnHover = new Texture2D(1, 1) { name = "hover" };
-            behaviour = World.Box<CreatureBehaviourClick>("Behaviour", new Vector3(-1, 1, 3), Vector3.one * 0.4f);
+            behaviour = ContainerScene.Box<CreatureBehaviourClick>("Behaviour", new Vector3(-1, 1, 3), Vector3.one * 0.4f);
             behaviour.icon = icon.gameObject;
-            iconSelect = World.Box<ScrollIconSelect>("IconSelect", new Vector3(1, 1, 3), Vector3.one * 0.4f);
+            iconSelect = ContainerScene.Box<ScrollIconSelect>("IconSelect", new Vector3(1, 1, 3), Vector3.one * 0.4f);
             iconSelect.icon = icon.gameObject;
             potion = World.With<PotionExplode>("Potion");
             potion.Flask = new GameObject("Flask");
@@ -58,7 +58,7 @@ public class ClickableTests
             potion.FlaskShattered = new GameObject("Shattered");
             potion.FlaskShattered.SetActive(false);
             potion.Shards = new[] { new GameObject("Shard") };
-            scroll = World.Box<Scroll>("Scroll", new Vector3(0, -1, 3), Vector3.one * 0.4f);
+            scroll = ContainerScene.Box<Scroll>("Scroll", new Vector3(0, -1, 3), Vector3.one * 0.4f);
         });
         World.Gaze();
 
@@ -100,7 +100,7 @@ public class ClickableTests
         Assert.False(behaviour.OnClick());
         World.Wait(4.1f);
         Assert.True(behaviour.OnClick());
-        World.AimAt(new Vector3(0, 5, 3));
+        ContainerScene.AimAt(new Vector3(0, 5, 3));
         Assert.Null(icon.GetComponent<Renderer>().material.GetTexture("_MainTex"));
         iconSelect.updateClickBoxState(true);
         Assert.True(iconSelect.OnClick());

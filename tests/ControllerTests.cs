@@ -86,7 +86,7 @@ public class ControllerTests
     public void J6_WandRayHitsBeginAndEndOnTheObjectAimedAt()
     {
         ContainerScene scene = World.Start(level: "Empty");
-        Transitioner portal = World.Box<Transitioner>("Portal", new Vector3(0, 0, 5), new Vector3(4, 4, 1));
+        Transitioner portal = ContainerScene.Box<Transitioner>("Portal", new Vector3(0, 0, 5), new Vector3(4, 4, 1));
         portal.HoverObject = new GameObject("Hover");
         portal.HoverObject.SetActive(false);
         Host.Frame(World.Frame);
@@ -133,7 +133,7 @@ public class ControllerTests
                     depth.SetPixel((CubemapFace)face, x, y, new Color(0, 0, 0.5f));
         scene.Input.Raycaster.DepthMap = depth;
         scene.Input.Raycaster.DepthMapScale = 8f;
-        Transitioner portal = World.Box<Transitioner>("Portal", new Vector3(0, 0, 5), new Vector3(4, 4, 1));
+        Transitioner portal = ContainerScene.Box<Transitioner>("Portal", new Vector3(0, 0, 5), new Vector3(4, 4, 1));
         portal.HoverObject = new GameObject("Hover");
         portal.HoverObject.SetActive(false);
 
@@ -172,7 +172,7 @@ public class ControllerTests
     public void J7_WandFollowsTheArmAndThePointerShowsHitsAndHover()
     {
         ContainerScene scene = World.Start(level: "Empty");
-        Transitioner portal = World.Box<Transitioner>("Portal", new Vector3(0, 0, 5), new Vector3(4, 4, 1));
+        Transitioner portal = ContainerScene.Box<Transitioner>("Portal", new Vector3(0, 0, 5), new Vector3(4, 4, 1));
         portal.tag = "INTERACTIVE_GEO";
         World.Wait(0.5f);
 
@@ -196,8 +196,8 @@ public class ControllerTests
     public void J8_ClickOnAHitBoxInteractsWithItsTargetWithBurstAndSpellSound()
     {
         ContainerScene scene = World.Start(level: "Empty");
-        IInteractive target = World.Box<IInteractive>("Target", new Vector3(10, 0, 0), new Vector3(2, 2, 2));
-        SecondaryHitBox hitBox = World.Box<SecondaryHitBox>("HitBox", new Vector3(0, 0, 5), new Vector3(4, 4, 1));
+        IInteractive target = ContainerScene.Box<IInteractive>("Target", new Vector3(10, 0, 0), new Vector3(2, 2, 2));
+        SecondaryHitBox hitBox = ContainerScene.Box<SecondaryHitBox>("HitBox", new Vector3(0, 0, 5), new Vector3(4, 4, 1));
         hitBox.kActual = target;
         Host.Frame(World.Frame);
 
@@ -217,7 +217,7 @@ public class ControllerTests
     public void Click_ThatIsNotHandledPlaysNoBurstOrSound()
     {
         ContainerScene scene = World.Start(level: "Empty");
-        World.Box<Transitioner>("Portal", new Vector3(0, 0, 5), new Vector3(4, 4, 1));
+        ContainerScene.Box<Transitioner>("Portal", new Vector3(0, 0, 5), new Vector3(4, 4, 1));
         Host.Frame(World.Frame);
         World.Click();
         Assert.Contains("Transitioner Portal has empty level name", World.Log);
@@ -233,7 +233,7 @@ public class ControllerTests
         spline.Type = Spline.SplineType.Linear;
         spline.SplineSpace = Space.World;
         spline.Points = new[] { new Vector3(-2, 0, 2), new Vector3(2, 0, 2) };
-        SplineFollower item = World.Box<SplineFollower>("Item", new Vector3(0, -0.5f, 3), Vector3.one);
+        SplineFollower item = ContainerScene.Box<SplineFollower>("Item", new Vector3(0, -0.5f, 3), Vector3.one);
         item.kSpline = spline;
         item.kFollowMode = SplineFollower.FollowMode.OnSpline;
         Host.Frame(World.Frame);

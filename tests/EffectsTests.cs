@@ -132,7 +132,7 @@ public class EffectsTests
             hover.transform.position = new Vector3(0, 1, 0);
             hover.RampUp = true;
             scroll = World.With<ScrollAnimator>("Scroll");
-            World.Animated(scroll.gameObject, ("Closed", 1f, true), ("Open", 1f, true))
+            ContainerScene.Animated(scroll.gameObject, ("Closed", 1f, true), ("Open", 1f, true))
                 .AddTransition("Closed", "Open", trigger: "OpenTrigger").AddTransition("Open", "Closed", trigger: "CloseTrigger");
             warning = World.With<WarningMessage>("Warning");
             warning.GetComponent<MeshRenderer>().enabled = false;

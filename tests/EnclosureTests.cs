@@ -9,7 +9,7 @@ public class EnclosureTests
         ContainerScene scene = World.Start(level: "Courtyard");
         scene.Player.Progression.RegisterPuzzleComplete(EBeastPuzzle.Thunderbird);
         scene.Player.Progression.RegisterPuzzleComplete(EBeastPuzzle.Graphorn);
-        CourtyardLevelManager courtyard = Enclosures.StartIn(scene, "Courtyard", Enclosures.Courtyard);
+        CourtyardLevelManager courtyard = World.Level<CourtyardLevelManager>(scene);
         Assert.True(courtyard.ThunderbirdSignLit.activeSelf);
         Assert.False(courtyard.ErumpentSignLit.activeSelf);
         Assert.False(courtyard.GraphornSignLit.activeSelf);
@@ -36,7 +36,7 @@ public class EnclosureTests
         ContainerScene scene = World.Start(level: "Courtyard");
         scene.Player.Progression.RegisterPuzzleComplete(EBeastPuzzle.Erumpent);
         scene.Player.Progression.lastBeastVisited = PlayerProgression.Beasts.NONE;
-        CourtyardLevelManager courtyard = Enclosures.StartIn(scene, "Courtyard", Enclosures.Courtyard);
+        CourtyardLevelManager courtyard = World.Level<CourtyardLevelManager>(scene);
         Assert.True(courtyard.ErumpentSign.activeSelf);
         Assert.False(courtyard.Erumpent.activeSelf);
         Assert.False(courtyard.ErumpentSignLit.activeSelf);
@@ -52,7 +52,7 @@ public class EnclosureTests
     private static void Interact(EnclosureScrollIcon icon, GestureHandler gesture, FxPlayer video, System.Func<int> section, string clip)
     {
         Pick(icon);
-        World.Trace(gesture);
+        ContainerScene.Trace(gesture);
         Assert.True(World.WaitFor(() => section() == video.creatureData.Data[clip].id, 6f));
     }
 
@@ -61,7 +61,7 @@ public class EnclosureTests
     {
         ContainerScene scene = World.Start(level: "GraphornEnclosure");
         scene.Player.Progression.RegisterPuzzleComplete(EBeastPuzzle.Graphorn);
-        GraphornLevelManager level = Enclosures.StartIn(scene, "GraphornEnclosure", Enclosures.Graphorn);
+        GraphornLevelManager level = World.Level<GraphornLevelManager>(scene);
         World.Gaze();
         Assert.True(level.video.isPlaying());
         Assert.InRange(level.video.GetFrameNumber(), 0, 88);
@@ -81,7 +81,7 @@ public class EnclosureTests
             Pick(step.icon);
             Assert.Equal(GraphornLevelManager.GraphornState.WaitForScrollClose, level.kState);
             Assert.True(step.gesture.gameObject.activeSelf);
-            World.Trace(step.gesture);
+            ContainerScene.Trace(step.gesture);
             Assert.True(World.WaitFor(() => !step.gesture.gameObject.activeSelf, 4f));
             CreatureClipData clip = level.video.creatureData.Data[step.clip];
             Assert.True(World.WaitFor(() => level.player.currentSequenceNumber == clip.id, 5f));
@@ -99,7 +99,7 @@ public class EnclosureTests
     public void Enclosure_WithoutItsPuzzleDoneNoOneIsHome()
     {
         ContainerScene scene = World.Start(level: "GraphornEnclosure");
-        GraphornLevelManager level = Enclosures.StartIn(scene, "GraphornEnclosure", Enclosures.Graphorn);
+        GraphornLevelManager level = World.Level<GraphornLevelManager>(scene);
         Assert.Equal(GraphornLevelManager.GraphornState.NoCreature, level.kState);
         Assert.False(level.player.gameObject.activeSelf);
         Assert.False(level.kScroll.gameObject.activeSelf);
@@ -114,7 +114,7 @@ public class EnclosureTests
         ContainerScene scene = World.Start(level: "ErumpentEnclosure");
         scene.Player.Progression.RegisterPuzzleComplete(EBeastPuzzle.Erumpent);
         scene.Player.Progression.lastBeastVisited = PlayerProgression.Beasts.NONE;
-        ErumpentLevelManager level = Enclosures.StartIn(scene, "ErumpentEnclosure", Enclosures.Erumpent);
+        ErumpentLevelManager level = World.Level<ErumpentLevelManager>(scene);
         scene.VO.PlayVO(VOManager.VO.VO_26_GRAPHORN_ENCLOSURE_OUTRO);
         scene.VO.PlayVO(VOManager.VO.VO_32_THUNDERBIRD_ENCLOSURE_OUTRO);
         World.Gaze();
@@ -141,7 +141,7 @@ public class EnclosureTests
         ContainerScene scene = World.Start(level: "ErumpentEnclosure");
         scene.Player.Progression.RegisterPuzzleComplete(EBeastPuzzle.Erumpent);
         scene.Player.Progression.lastBeastVisited = PlayerProgression.Beasts.ERUMPENT;
-        ErumpentLevelManager level = Enclosures.StartIn(scene, "ErumpentEnclosure", Enclosures.Erumpent);
+        ErumpentLevelManager level = World.Level<ErumpentLevelManager>(scene);
         Assert.Equal(ErumpentLevelManager.ErumpentState.WaitForInteraction, level.kState);
         Assert.InRange(level.video.GetFrameNumber(), 630, 720);
         Assert.True(level.kScroll.kDrawCloserIcon.gameObject.activeSelf);
@@ -155,12 +155,12 @@ public class EnclosureTests
     {
         ContainerScene scene = World.Start(level: "ThunderbirdEnclosure");
         scene.Player.Progression.RegisterPuzzleComplete(EBeastPuzzle.Thunderbird);
-        ThunderbirdLevelManager level = Enclosures.StartIn(scene, "ThunderbirdEnclosure", Enclosures.Thunderbird);
+        ThunderbirdLevelManager level = World.Level<ThunderbirdLevelManager>(scene);
         World.Gaze();
         Assert.True(World.WaitFor(() => scene.VO.VOIsPlaying(VOManager.VO.VO_30_THUNDERBIRD_ENCLOSURE_INTRO), 3f));
 
         Pick(level.kScroll.kMusicBoxIcon);
-        World.Trace(level.gestureCure);
+        ContainerScene.Trace(level.gestureCure);
         Assert.True(World.WaitFor(() => level.thunderbirdAudio.musicBoxAudioSource.isPlaying, 4f));
         Assert.InRange(level.video.GetFrameNumber(), 0, 392);
         Assert.True(World.WaitFor(() => level.kState == ThunderbirdLevelManager.ThunderbirdState.WaitForInteraction, 10f));

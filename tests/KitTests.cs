@@ -19,7 +19,7 @@ public class KitTests
             enter.delay = 0.5f;
             ExitAnimationState_AudioTrigger exit = ScriptableObject.CreateInstance<ExitAnimationState_AudioTrigger>();
             exit.clipToPlay = ContainerScene.Clip("sigh");
-            RuntimeAnimatorController c = World.Animated(source.gameObject, ("Idle", 1f, true), ("Roar", 1f, false), ("Rest", 1f, true));
+            RuntimeAnimatorController c = ContainerScene.Animated(source.gameObject, ("Idle", 1f, true), ("Roar", 1f, false), ("Rest", 1f, true));
             c.AddTransition("Idle", "Roar", trigger: "Roar").AddTransition("Roar", "Rest");
             c["Roar"].AddBehaviour(enter).AddBehaviour(exit);
             anim = source.GetComponent<Animator>();
@@ -45,7 +45,7 @@ public class KitTests
         int won = 0;
         World.Scene(() =>
         {
-            drawer = World.Drawer(new Vector3(0, -1, 1));
+            drawer = ContainerScene.Drawer(new Vector3(0, -1, 1));
             puzzle = World.With<BasePuzzle>("Puzzle");
             puzzle.drawer = drawer;
             puzzle.scroll = new GameObject("Scroll");
@@ -66,7 +66,7 @@ public class KitTests
             box.OnCompletePuzzle.AddListener(() => won++);
             for (int i = 0; i < 2; i++)
             {
-                sides[i] = World.Box<MusicBoxRotate>("Side" + i, new Vector3(-0.5f + i, 0.5f, 3), Vector3.one * 0.4f);
+                sides[i] = ContainerScene.Box<MusicBoxRotate>("Side" + i, new Vector3(-0.5f + i, 0.5f, 3), Vector3.one * 0.4f);
                 sides[i].transform.SetParent(box.transform, true);
                 sides[i].kFace = i * 3;
                 sides[i].kMoveTime = 0.5f;

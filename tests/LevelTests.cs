@@ -55,7 +55,7 @@ public class LevelTests
     public void J18_PortalShowsItsHoverObjectAndAClickDepartsToItsLevel()
     {
         ContainerScene scene = World.Start(level: "Empty");
-        Transitioner portal = World.Box<Transitioner>("Portal", new Vector3(0, 0, 5), new Vector3(4, 4, 1));
+        Transitioner portal = ContainerScene.Box<Transitioner>("Portal", new Vector3(0, 0, 5), new Vector3(4, 4, 1));
         portal.TargetLevel = "Menu";
         portal.HoverObject = new GameObject("Hover");
         portal.HoverObject.SetActive(false);
@@ -83,16 +83,7 @@ public class LevelTests
     {
         ContainerScene scene = World.Start(level: "EndTag");
         scene.Music.outroMusic.music = ContainerScene.Clip("music_outro", 9f);
-        EndTagLevelManager endTag = null;
-        World.OnLevel(scene, "EndTag", () =>
-        {
-            endTag = ContainerScene.Make<EndTagLevelManager>("EndTagLevelManager");
-            endTag.player = ContainerScene.Make<FxPlayer>("EndTagVideo");
-            endTag.player.path = "EndTag.y4m";
-            endTag.player.target = endTag.player.gameObject.AddComponent<MeshRenderer>();
-            return endTag;
-        });
-        Assert.True(World.WaitFor(() => endTag != null));
+        EndTagLevelManager endTag = World.Level<EndTagLevelManager>(scene);
         World.Wait(0.5f);
         Assert.False(scene.Wand.Enabled);
         Assert.False(endTag.player.isPlaying());

@@ -8,24 +8,24 @@ public class PuzzleTests
     public void J12_TracingAGestureMovesForwardOnlyAndCompletesAtTheLastKeypoint()
     {
         World.Start(level: "Empty");
-        GestureHandler gesture = World.Gesture("Gesture", null);
+        GestureHandler gesture = ContainerScene.Gesture("Gesture", null);
         int begun = 0, completed = 0;
         gesture.OnBegin.AddListener(() => begun++);
         gesture.OnComplete.AddListener(() => completed++);
         gesture.gameObject.SetActive(true);
         World.Gaze();
 
-        World.Trace(gesture, 0f, 0.25f);
+        ContainerScene.Trace(gesture, 0f, 0.25f);
         Assert.Equal(1, begun);
         Vector3 reached = gesture.hitPointObject.transform.position;
         Assert.Equal(-0.3f, reached.x, 3);
-        World.Trace(gesture, 0.25f, 0.05f);
+        ContainerScene.Trace(gesture, 0.25f, 0.05f);
         Assert.Equal(reached, gesture.hitPointObject.transform.position);
-        World.AimAt(new Vector3(-0.06f, 0.3f, 2));
+        ContainerScene.AimAt(new Vector3(-0.06f, 0.3f, 2));
         Assert.Equal(reached, gesture.hitPointObject.transform.position);
         Assert.Equal(0, gesture.currentIndex);
 
-        World.Trace(gesture, 0.25f, 1f);
+        ContainerScene.Trace(gesture, 0.25f, 1f);
         Assert.Equal(2, gesture.currentIndex);
         Assert.True(gesture.SpellCompleteAudioSource != null && !gesture.SpellCompleteAudioSource.isPlaying);
         Assert.True(World.WaitFor(() => gesture.SpellCompleteAudioSource.isPlaying, 1.5f));
@@ -48,12 +48,12 @@ public class PuzzleTests
     [Fact]
     public void J13_PotionsPouredGreenPurpleRedCompleteTheGraphornPuzzle()
     {
-        Shed shed = Shed.Start(out ContainerScene scene);
+        Shed shed = World.StartInShed(out ContainerScene scene);
         World.Gaze();
         shed.Level.BeginPuzzle(EBeastPuzzle.Graphorn);
         Assert.True(World.WaitFor(() => shed.Graphorn.kGesture.gameObject.activeSelf, 3f));
         Assert.False(shed.Graphorn.kCauldron.gameObject.activeSelf);
-        World.Trace(shed.Graphorn.kGesture);
+        ContainerScene.Trace(shed.Graphorn.kGesture);
         Assert.True(World.WaitFor(() => shed.Graphorn.kState == GraphornPuzzle.GraphornPuzzleState.InPuzzle, 8f));
         Assert.False(shed.Graphorn.kGesture.gameObject.activeSelf);
         Assert.True(shed.Instructions.gameObject.activeSelf);
@@ -91,12 +91,12 @@ public class PuzzleTests
     [Fact]
     public void J14_GroundIngredientsAndThePouchCompleteTheErumpentPuzzle()
     {
-        Shed shed = Shed.Start(out ContainerScene scene);
+        Shed shed = World.StartInShed(out ContainerScene scene);
         World.Gaze();
         ErumpentPuzzle puzzle = shed.Erumpent;
         shed.Level.BeginPuzzle(EBeastPuzzle.Erumpent);
         Assert.True(World.WaitFor(() => puzzle.kGesture.gameObject.activeSelf, 3f));
-        World.Trace(puzzle.kGesture);
+        ContainerScene.Trace(puzzle.kGesture);
         Assert.True(World.WaitFor(() => puzzle.kState == ErumpentPuzzle.ErumpentPuzzleState.InPuzzle, 8f));
         Assert.True(scene.VO.VOHasPlayed(VOManager.VO.VO_14_ERUMPENT_PUZZLE_INTRO));
         Assert.True(puzzle.kMortar.gameObject.activeSelf && puzzle.kPouch.gameObject.activeSelf);
@@ -105,7 +105,7 @@ public class PuzzleTests
         {
             World.ClickAt(ingredient.transform.position);
             Assert.Equal(MuskIngredient.MuskIngredientState.Following, ingredient.kState);
-            World.AimAt(puzzle.kMortar.transform.position);
+            ContainerScene.AimAt(puzzle.kMortar.transform.position);
             Assert.True(World.WaitFor(() => puzzle.kState == ErumpentPuzzle.ErumpentPuzzleState.Grinding, 5f));
             Assert.Same(ingredient, puzzle.kMortar.kIngredientInMortar);
             Assert.True(puzzle.kSuccessParticles.isPlaying);
@@ -118,7 +118,7 @@ public class PuzzleTests
         Assert.Equal(ErumpentPuzzle.ErumpentPuzzleState.WaitForPouch, puzzle.kState);
 
         World.ClickAt(puzzle.kPouch.transform.position);
-        World.AimAt(puzzle.kMortar.transform.position);
+        ContainerScene.AimAt(puzzle.kMortar.transform.position);
         Assert.True(World.WaitFor(() => puzzle.kState == ErumpentPuzzle.ErumpentPuzzleState.WaitForPouchAnim, 5f));
         Assert.True(World.WaitFor(() => !puzzle.kPouch.gameObject.activeSelf, 2f));
         Assert.True(World.WaitFor(() => scene.Player.Progression.PuzzleHasBeenCompleted(EBeastPuzzle.Erumpent), 2f));
@@ -128,7 +128,7 @@ public class PuzzleTests
     [Fact]
     public void Grinding_OnlyCountsTurnsOfTheController()
     {
-        Shed shed = Shed.Start(out ContainerScene scene);
+        Shed shed = World.StartInShed(out ContainerScene scene);
         Pestle pestle = shed.Erumpent.kPestle;
         shed.Erumpent.gameObject.SetActive(true);
         MuskIngredient ingredient = shed.Erumpent.kIngredients[0];
@@ -164,13 +164,13 @@ public class PuzzleTests
     [Fact]
     public void J15_RingsTurnedToTheLastIndexCompleteTheMusicBox()
     {
-        Shed shed = Shed.Start(out ContainerScene scene);
+        Shed shed = World.StartInShed(out ContainerScene scene);
         World.Gaze();
         ThunderbirdPuzzle puzzle = shed.Thunderbird;
         shed.Level.BeginPuzzle(EBeastPuzzle.Thunderbird);
         Assert.True(World.WaitFor(() => puzzle.kGesture.gameObject.activeSelf, 3f));
         Assert.False(puzzle.kMusicBox.gameObject.activeSelf);
-        World.Trace(puzzle.kGesture);
+        ContainerScene.Trace(puzzle.kGesture);
         Assert.True(World.WaitFor(() => puzzle.kMusicBox.gameObject.activeSelf, 5f));
         Assert.True(scene.VO.VOHasPlayed(VOManager.VO.VO_16_THUNDERBIRD_PUZZLE_INTRO));
         World.Wait(1.1f);
@@ -203,7 +203,7 @@ public class PuzzleTests
     [Fact]
     public void J16_RewardParticlesRunBothStagesAndSendEmittersAlongTheSplines()
     {
-        Shed shed = Shed.Start(out ContainerScene scene);
+        Shed shed = World.StartInShed(out ContainerScene scene);
         PuzzleParticles particles = shed.Level.kPuzzleParticles;
         Spline spline = new GameObject("RewardSpline").AddComponent<Spline>();
         spline.Type = Spline.SplineType.Linear;

@@ -6,7 +6,7 @@ public class ShedTests
     [Fact]
     public void J11_ShedNarratesOpensTheSpellbookBeginsAPuzzleAndTheDoorLeads()
     {
-        Shed shed = Shed.Start(out ContainerScene scene);
+        Shed shed = World.StartInShed(out ContainerScene scene);
         Assert.True(scene.Player.Progression.LevelHasBeenVisited(PlayerProgression.LevelLabel.SHED));
         Assert.False(shed.Thunderbird.gameObject.activeSelf);
         Assert.True(World.WaitFor(() => scene.VO.VOIsPlaying(VOManager.VO.VO_05_SHED_INTRO), 3f));
@@ -45,9 +45,7 @@ public class ShedTests
     {
         ContainerScene scene = World.Start(level: "Shed");
         scene.Player.Progression.RegisterLevelVisit(PlayerProgression.LevelLabel.SHED);
-        Shed shed = new Shed();
-        World.OnLevel(scene, "Shed", () => shed.Build());
-        Assert.True(World.WaitFor(() => shed.Level != null && shed.Level.kState == ShedLevelManager.ShedState.Exit, 2f));
+        Assert.True(World.WaitFor(() => scene.Shed != null && scene.Shed.Level.kState == ShedLevelManager.ShedState.Exit, 2f));
         Assert.True(World.WaitFor(() => scene.VO.VOIsPlaying(VOManager.VO.VO_11_DOOR_REMINDER), 12f));
         Assert.False(scene.VO.VOHasPlayed(VOManager.VO.VO_05_SHED_INTRO));
     }

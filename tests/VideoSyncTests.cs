@@ -8,7 +8,7 @@ public class VideoSyncTests
     {
         ContainerScene scene = World.Start(level: "GraphornEnclosure");
         scene.Player.Progression.RegisterPuzzleComplete(EBeastPuzzle.Graphorn);
-        GraphornLevelManager level = Enclosures.StartIn(scene, "GraphornEnclosure", Enclosures.Graphorn);
+        GraphornLevelManager level = World.Level<GraphornLevelManager>(scene);
         FxPlayer video = level.video;
         int lastSection = -1;
         level.player.OnSequenceChange.AddListener(id => lastSection = id);
@@ -47,7 +47,7 @@ public class VideoSyncTests
         ContainerScene scene = World.Start(level: "ErumpentEnclosure");
         scene.Player.Progression.RegisterPuzzleComplete(EBeastPuzzle.Erumpent);
         scene.Player.Progression.RegisterPuzzleComplete(EBeastPuzzle.Thunderbird);
-        ErumpentLevelManager erumpent = Enclosures.StartIn(scene, "ErumpentEnclosure", Enclosures.Erumpent);
+        ErumpentLevelManager erumpent = World.Level<ErumpentLevelManager>(scene);
         ErumpentAudioManager erumpentAudio = Object.FindObjectOfType<ErumpentAudioManager>();
         erumpent.video.PlaySegment("roll");
         Host.Frame(World.Frame);
@@ -57,7 +57,7 @@ public class VideoSyncTests
 
         ContainerScene again = World.Start(level: "ThunderbirdEnclosure");
         again.Player.Progression.RegisterPuzzleComplete(EBeastPuzzle.Thunderbird);
-        ThunderbirdLevelManager thunderbird = Enclosures.StartIn(again, "ThunderbirdEnclosure", Enclosures.Thunderbird);
+        ThunderbirdLevelManager thunderbird = World.Level<ThunderbirdLevelManager>(again);
         thunderbird.video.PlaySegment("feed");
         Host.Frame(World.Frame);
         Assert.Equal(5, thunderbird.player.currentSequenceNumber);

@@ -3,19 +3,10 @@ using UnityEngine;
 /// <summary>
 /// Builds the Courtyard and the three creature enclosures as their scenes hold them: the creature
 /// video on its FxPlayer and clip table, the player that reports sections, the audio manager, the
-/// scroll with its icons and the three gestures.
+/// scroll with its icons and the three gestures, and the portals between them.
 /// </summary>
 public static class Enclosures
 {
-    public static T StartIn<T>(ContainerScene scene, string level, System.Func<T> build) where T : LevelManager
-    {
-        T built = null;
-        World.OnLevel(scene, level, () => built = build());
-        World.WaitFor(() => built != null);
-        Host.Frame(World.Frame);
-        return built;
-    }
-
     public static FxPlayer Video<TClips>(string file) where TClips : SegmentData
     {
         FxPlayer video = ContainerScene.Make<FxPlayer>(file + "Video");
@@ -27,7 +18,7 @@ public static class Enclosures
 
     public static TIcon Icon<TIcon>(int i) where TIcon : EnclosureScrollIcon
     {
-        TIcon icon = World.Box<TIcon>("Icon" + i, new Vector3(-0.3f + 0.3f * i, -0.3f, 1.2f), new Vector3(0.1f, 0.1f, 0.1f));
+        TIcon icon = ContainerScene.Box<TIcon>("Icon" + i, new Vector3(-0.3f + 0.3f * i, -0.3f, 1.2f), new Vector3(0.1f, 0.1f, 0.1f));
         icon.kRenderer = icon.gameObject.AddComponent<MeshRenderer>();
         icon.kSourceMinMax = new Vector2(-1, 1);
         icon.kTargetMinMax = new Vector2(0, 1);
@@ -51,7 +42,7 @@ public static class Enclosures
         level.player.gameObject.AddComponent<VideoCard>().UnitPlane = new GameObject("UnitPlane");
         GraphornAudioManager audio = ContainerScene.Make<GraphornAudioManager>("GraphornAudio");
         audio.graphorn = level.player;
-        RuntimeAnimatorController rig = World.Animated(audio.gameObject, ("rest", 1f, true));
+        RuntimeAnimatorController rig = ContainerScene.Animated(audio.gameObject, ("rest", 1f, true));
         foreach (string clip in new[] { "idle1", "idle2", "idle3", "sneeze", "lean", "feed", "potion" })
             rig.AddState(clip, 1f, true);
         foreach (string clip in new[] { "idle1", "idle2", "idle3", "sneeze", "lean", "feed", "potion" })
@@ -70,11 +61,11 @@ public static class Enclosures
         audio.idleSnorts = new[] { ContainerScene.Clip("snort") };
         audio.feedingData.face = ContainerScene.Clip("feed_face");
         level.graphornAudio = audio;
-        level.gestureCure = World.Gesture("CureGesture", null);
-        level.gestureFeed = World.Gesture("FeedGesture", null);
-        level.gestureLean = World.Gesture("LeanGesture", null);
+        level.gestureCure = ContainerScene.Gesture("CureGesture", null);
+        level.gestureFeed = ContainerScene.Gesture("FeedGesture", null);
+        level.gestureLean = ContainerScene.Gesture("LeanGesture", null);
 
-        GenericScroll scroll = World.Scroll("GraphornScroll", new Vector3(0, 0.2f, 2.5f));
+        GenericScroll scroll = ContainerScene.Scroll("GraphornScroll", new Vector3(0, 0.2f, 2.5f));
         GraphornScroll icons = scroll.gameObject.AddComponent<GraphornScroll>();
         icons.kLeanIcon = Icon<GraphornScrollIcon>(0);
         icons.kMeatIcon = Icon<GraphornScrollIcon>(1);
@@ -87,6 +78,7 @@ public static class Enclosures
             all[i].kInteraction = kinds[i];
         }
         level.kScroll = icons;
+        ContainerScene.Portal("Courtyard", new Vector3(0, 0, -3));
         return level;
     }
 
@@ -104,11 +96,11 @@ public static class Enclosures
         audio.muskBagAudioSource = Source(audio, "musk_bag");
         audio.beckonData.face = ContainerScene.Clip("beckon_face");
         audio.rollOverData.face = ContainerScene.Clip("roll_face");
-        level.gestureCure = World.Gesture("CureGesture", null);
-        level.gestureBeckon = World.Gesture("BeckonGesture", null);
-        level.gestureRoll = World.Gesture("RollGesture", null);
+        level.gestureCure = ContainerScene.Gesture("CureGesture", null);
+        level.gestureBeckon = ContainerScene.Gesture("BeckonGesture", null);
+        level.gestureRoll = ContainerScene.Gesture("RollGesture", null);
 
-        GenericScroll scroll = World.Scroll("ErumpentScroll", new Vector3(0, 0.2f, 2.5f));
+        GenericScroll scroll = ContainerScene.Scroll("ErumpentScroll", new Vector3(0, 0.2f, 2.5f));
         ErumpentScroll icons = scroll.gameObject.AddComponent<ErumpentScroll>();
         icons.kDrawCloserIcon = Icon<ErumpentScrollIcon>(0);
         icons.kRolloverIcon = Icon<ErumpentScrollIcon>(1);
@@ -118,6 +110,7 @@ public static class Enclosures
         icons.kPouchIcon.kInteraction = ErumpentLevelManager.ErumpentInteraction.Pouch;
         icons.kDrawCloserIcon.kLevelManager = icons.kRolloverIcon.kLevelManager = icons.kPouchIcon.kLevelManager = level;
         level.kScroll = icons;
+        ContainerScene.Portal("Courtyard", new Vector3(0, 0, -3));
         return level;
     }
 
@@ -136,11 +129,11 @@ public static class Enclosures
         audio.musicBoxAudioSource = Source(audio, "music_box");
         audio.grubAudioSource = Source(audio, "grub");
         level.thunderbirdAudio = audio;
-        level.gestureCure = World.Gesture("CureGesture", null);
-        level.gestureFeed = World.Gesture("FeedGesture", null);
-        level.gestureDisplay = World.Gesture("DisplayGesture", null);
+        level.gestureCure = ContainerScene.Gesture("CureGesture", null);
+        level.gestureFeed = ContainerScene.Gesture("FeedGesture", null);
+        level.gestureDisplay = ContainerScene.Gesture("DisplayGesture", null);
 
-        GenericScroll scroll = World.Scroll("ThunderbirdScroll", new Vector3(0, 0.2f, 2.5f));
+        GenericScroll scroll = ContainerScene.Scroll("ThunderbirdScroll", new Vector3(0, 0.2f, 2.5f));
         ThunderbirdScroll icons = scroll.gameObject.AddComponent<ThunderbirdScroll>();
         icons.kMusicBoxIcon = Icon<ThunderbirdScrollIcon>(0);
         icons.kMeatIcon = Icon<ThunderbirdScrollIcon>(1);
@@ -150,6 +143,7 @@ public static class Enclosures
         icons.kDisplayIcon.kInteraction = ThunderbirdLevelManager.ThunderbirdInteraction.FANCY_PANTS;
         icons.kMusicBoxIcon.kLevelManager = icons.kMeatIcon.kLevelManager = icons.kDisplayIcon.kLevelManager = level;
         level.kScroll = icons;
+        ContainerScene.Portal("Courtyard", new Vector3(0, 0, -3));
         return level;
     }
 
@@ -170,6 +164,11 @@ public static class Enclosures
         level.GrapSign = new GameObject("GraphornSign").AddComponent<MeshRenderer>();
         level.GrapSignOn = new Texture2D(1, 1) { name = "SignOn" };
         level.GrapSignOff = new Texture2D(1, 1) { name = "SignOff" };
+        ContainerScene.Portal("GraphornEnclosure", new Vector3(-3, 0, 3));
+        ContainerScene.Portal("ErumpentEnclosure", new Vector3(0, 0, 4));
+        ContainerScene.Portal("ThunderbirdEnclosure", new Vector3(3, 0, 3));
+        ContainerScene.Portal("EndTag", new Vector3(4, 0, 0));
+        ContainerScene.Portal("Shed", new Vector3(0, 0, -4));
         return level;
     }
 }

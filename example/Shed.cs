@@ -17,33 +17,22 @@ public class Shed
     public ThunderbirdPuzzle Thunderbird;
     public Dictionary<EBeastPuzzle, ScrollPuzzleIcon> Icons = new Dictionary<EBeastPuzzle, ScrollPuzzleIcon>();
 
-    /// <summary>Starts the game in the Shed and waits until its level has started.</summary>
-    public static Shed Start(out ContainerScene scene)
-    {
-        scene = World.Start(level: "Shed");
-        Shed shed = new Shed();
-        World.OnLevel(scene, "Shed", shed.Build);
-        World.WaitFor(() => shed.Level != null);
-        World.Wait(0.1f);
-        return shed;
-    }
-
     public LevelManager Build()
     {
         Level = ContainerScene.Make<ShedLevelManager>("ShedLevelManager");
-        Level.Door = World.Box<ShedDoor>("Door", new Vector3(-3, 0, 2), new Vector3(1, 2, 0.2f));
+        Level.Door = ContainerScene.Box<ShedDoor>("Door", new Vector3(-3, 0, 2), new Vector3(1, 2, 0.2f));
         Level.kPuzzleSuccessAudio = ContainerScene.Make<GvrAudioSource>("PuzzleSuccess");
         Level.kPuzzleSuccessAudio.clip = ContainerScene.Clip("puzzle_success");
 
-        Level.kMagnifyngGlass = World.Box<MagnifyingGlass>("MagnifyingGlass", new Vector3(1.5f, -0.5f, 1.5f), new Vector3(0.2f, 0.2f, 0.2f));
-        World.Animated(Level.kMagnifyngGlass.gameObject, ("Idle", 1f, true), ("Zoom", 1f, false), ("Hidden", 1f, true))
+        Level.kMagnifyngGlass = ContainerScene.Box<MagnifyingGlass>("MagnifyingGlass", new Vector3(1.5f, -0.5f, 1.5f), new Vector3(0.2f, 0.2f, 0.2f));
+        ContainerScene.Animated(Level.kMagnifyngGlass.gameObject, ("Idle", 1f, true), ("Zoom", 1f, false), ("Hidden", 1f, true))
             .AddTransition("Idle", "Zoom", trigger: "OnClick").AddTransition("Zoom", "Idle")
             .AddTransition(null, "Hidden", trigger: "Disappear").AddTransition("Hidden", "Idle", trigger: "Appear");
 
-        Drawer = World.Drawer(new Vector3(0.8f, -0.7f, 1f));
+        Drawer = ContainerScene.Drawer(new Vector3(0.8f, -0.7f, 1f));
 
-        Book = World.Box<PuzzleScroll>("Spellbook", new Vector3(0, -0.6f, 1.5f), new Vector3(0.6f, 0.1f, 0.4f));
-        World.Animated(Book.gameObject, ("spellBook_idle", 1f, true), ("spellBook_open", 0.5f, false), ("spellBook_openIdle", 1f, true),
+        Book = ContainerScene.Box<PuzzleScroll>("Spellbook", new Vector3(0, -0.6f, 1.5f), new Vector3(0.6f, 0.1f, 0.4f));
+        ContainerScene.Animated(Book.gameObject, ("spellBook_idle", 1f, true), ("spellBook_open", 0.5f, false), ("spellBook_openIdle", 1f, true),
                 ("spellBook_toDrawer", 0.5f, false), ("spellBook_atDrawer", 1f, true), ("spellbook_closeDrawer", 0.3f, false),
                 ("spellbook_inDrawer", 1f, true), ("spellBook_close", 0.5f, false))
             .AddTransition("spellBook_idle", "spellBook_open", trigger: "Open").AddTransition("spellBook_open", "spellBook_openIdle")
@@ -58,7 +47,7 @@ public class Shed
         Book.kPuzzleIcons = new ScrollPuzzleIcon[3];
         for (int i = 0; i < 3; i++)
         {
-            ScrollPuzzleIcon icon = World.Box<ScrollPuzzleIcon>("Icon" + kinds[i], new Vector3(-0.2f + 0.2f * i, -0.5f, 1.2f), new Vector3(0.1f, 0.1f, 0.1f));
+            ScrollPuzzleIcon icon = ContainerScene.Box<ScrollPuzzleIcon>("Icon" + kinds[i], new Vector3(-0.2f + 0.2f * i, -0.5f, 1.2f), new Vector3(0.1f, 0.1f, 0.1f));
             icon.gameObject.AddComponent<MeshRenderer>();
             icon.kPuzzleType = kinds[i];
             icon.kSourceMinMax = new Vector2(-1, 1);
@@ -82,7 +71,7 @@ public class Shed
         particles.kMeshThunderbirdEmitter = new Mesh { name = "ThunderbirdEmitter" };
         Level.kPuzzleParticles = particles;
 
-        Instructions = World.Scroll("Instructions", new Vector3(1, 0.5f, 2));
+        Instructions = ContainerScene.Scroll("Instructions", new Vector3(1, 0.5f, 2));
         Instructions.kStartHidden = true;
 
         BuildGraphorn();
@@ -96,7 +85,7 @@ public class Shed
 
     private static T Part<T>(string name, Transform puzzle, Vector3 position, float size) where T : Component
     {
-        T part = World.Box<T>(name, position, Vector3.one * size);
+        T part = ContainerScene.Box<T>(name, position, Vector3.one * size);
         part.transform.SetParent(puzzle, true);
         return part;
     }
@@ -109,7 +98,7 @@ public class Shed
         Graphorn.kLevelManager = Level;
         Graphorn.kDrawer = Drawer;
         Graphorn.kInstructionsScroll = Instructions;
-        Graphorn.kGesture = World.Gesture("GraphornGesture", p);
+        Graphorn.kGesture = ContainerScene.Gesture("GraphornGesture", p);
         Graphorn.kCauldron = Part<Cauldron>("Cauldron", p, new Vector3(0.5f, -0.3f, 1f), 0.3f);
         Graphorn.kCauldron.kCollider = Graphorn.kCauldron.GetComponent<Collider>();
         Graphorn.kCauldron.kPotionPullPoint = new GameObject("PullPoint");
@@ -117,7 +106,7 @@ public class Shed
         Graphorn.kCauldron.smokeAudio = Graphorn.kCauldron.gameObject.AddComponent<GvrAudioSource>();
         Graphorn.kCauldron.successSmokeAudio = ContainerScene.Clip("success_smoke");
         Graphorn.kCauldron.failureSmokeAudio = ContainerScene.Clip("failure_smoke");
-        World.Animated(Graphorn.kCauldron.gameObject, ("Idle", 1f, true), ("Disappear", 0.5f, false), ("Exit", 1f, true))
+        ContainerScene.Animated(Graphorn.kCauldron.gameObject, ("Idle", 1f, true), ("Disappear", 0.5f, false), ("Exit", 1f, true))
             .AddTransition("Idle", "Disappear", trigger: "Disappear").AddTransition("Disappear", "Exit");
         PuzzlePotion.PotionColor[] colours = { PuzzlePotion.PotionColor.Purple, PuzzlePotion.PotionColor.Red, PuzzlePotion.PotionColor.Green };
         Graphorn.kPotions = new PuzzlePotion[3];
@@ -129,7 +118,7 @@ public class Shed
             potion.kPouringParticles = ContainerScene.Make<ParticleSystem>("Pouring", potion.transform);
             potion.kPourDelay = 0.2f;
             potion.kPourDuration = 0.3f;
-            World.Animated(potion.gameObject, ("IdleDrawer", 1f, true), ("ToDesk", 0.5f, false), ("IdleDesk", 1f, true), ("Pour", 1f, false),
+            ContainerScene.Animated(potion.gameObject, ("IdleDrawer", 1f, true), ("ToDesk", 0.5f, false), ("IdleDesk", 1f, true), ("Pour", 1f, false),
                     ("ToDrawer", 0.5f, false), ("IdleOpenDrawer", 1f, true), ("IntoDrawer", 0.3f, false))
                 .AddTransition("IdleDrawer", "ToDesk", trigger: "TriggerToDesk").AddTransition("ToDesk", "IdleDesk")
                 .AddTransition("IdleDesk", "Pour", trigger: "TriggerPour").AddTransition("Pour", "IdleDesk")
@@ -138,7 +127,7 @@ public class Shed
             Graphorn.kPotions[i] = potion;
         }
         Graphorn.kMedicineBottle = ContainerScene.Make<MedicineBottle>("MedicineBottle", p);
-        World.Animated(Graphorn.kMedicineBottle.gameObject, ("Idle", 1f, true), ("MedicineAnim", 1f, false))
+        ContainerScene.Animated(Graphorn.kMedicineBottle.gameObject, ("Idle", 1f, true), ("MedicineAnim", 1f, false))
             .AddTransition("Idle", "MedicineAnim", trigger: "Trigger").AddTransition("MedicineAnim", "Idle")
             ["MedicineAnim"].AddEvent(0.1f, "BeginFill").AddEvent(0.5f, "EndFill").AddEvent(0.7f, "BeginVanish");
         GraphornPuzzleFx fill = ContainerScene.Make<GraphornPuzzleFx>("FillFx", Graphorn.kMedicineBottle.transform);
@@ -168,13 +157,13 @@ public class Shed
         Erumpent.kLevelManager = Level;
         Erumpent.kDrawer = Drawer;
         Erumpent.kInstructionsScroll = Instructions;
-        Erumpent.kGesture = World.Gesture("ErumpentGesture", p);
+        Erumpent.kGesture = ContainerScene.Gesture("ErumpentGesture", p);
         Erumpent.kSuccessParticles = ContainerScene.Make<ParticleSystem>("Success", p);
         Erumpent.kFailureParticles = ContainerScene.Make<ParticleSystem>("Failure", p);
         Erumpent.kSuccessfulPlacementAudio = ContainerScene.Make<GvrAudioSource>("Placed", p);
 
         Mortar mortar = Part<Mortar>("Mortar", p, new Vector3(0.5f, -0.3f, 1f), 0.3f);
-        World.Animated(mortar.gameObject, ("Idle", 1f, true), ("PickupAnim", 0.3f, false), ("PickupIdle", 1f, true),
+        ContainerScene.Animated(mortar.gameObject, ("Idle", 1f, true), ("PickupAnim", 0.3f, false), ("PickupIdle", 1f, true),
                 ("Tamp", 1f, true), ("LeftRight", 1f, true), ("Loop", 1f, true), ("Release", 0.5f, false), ("Disappear", 0.5f, false), ("Exit", 1f, true))
             .AddTransition("Idle", "PickupAnim", trigger: "Pickup").AddTransition("PickupAnim", "PickupIdle")
             .AddTransition(null, "Disappear", trigger: "Disappear").AddTransition("Disappear", "Exit");
@@ -190,7 +179,7 @@ public class Shed
         pestle.kGrindAudio = pestle.gameObject.AddComponent<GvrAudioSource>();
         pestle.kGrindAudio.clip = ContainerScene.Clip("grind");
         pestle.kGrindings = ContainerScene.Make<Grindings>("Grindings", p);
-        World.Animated(pestle.kGrindings.gameObject, ("Idle", 1f, true), ("Fill1", 1f, true), ("Fill2", 1f, true), ("Fill3", 1f, true));
+        ContainerScene.Animated(pestle.kGrindings.gameObject, ("Idle", 1f, true), ("Fill1", 1f, true), ("Fill2", 1f, true), ("Fill3", 1f, true));
         Erumpent.kPestle = pestle;
 
         MuskIngredient.MuskIngredientType[] kinds = { MuskIngredient.MuskIngredientType.Ginger, MuskIngredient.MuskIngredientType.Ginseng, MuskIngredient.MuskIngredientType.Mandrake };
@@ -200,7 +189,7 @@ public class Shed
             MuskIngredient ingredient = Part<MuskIngredient>("Ingredient" + kinds[i], p, new Vector3(-0.5f + 0.2f * i, -0.2f, 0.8f), 0.08f);
             ingredient.kIngredientType = kinds[i];
             ingredient.kMortar = mortar;
-            World.Animated(ingredient.gameObject, ("IdleDrawer", 1f, true), ("ToDesk", 0.5f, false), ("IdleDesk", 1f, true),
+            ContainerScene.Animated(ingredient.gameObject, ("IdleDrawer", 1f, true), ("ToDesk", 0.5f, false), ("IdleDesk", 1f, true),
                     ("ToMortar", 0.5f, false), ("IdleMortar", 1f, true), ("Grind", 1f, true))
                 .AddTransition("IdleDrawer", "ToDesk", trigger: "TriggerToDesk").AddTransition("ToDesk", "IdleDesk")
                 .AddTransition(null, "ToMortar", trigger: "TriggerToMortar").AddTransition("ToMortar", "IdleMortar");
@@ -209,7 +198,7 @@ public class Shed
 
         MuskPouch pouch = Part<MuskPouch>("Pouch", p, new Vector3(0.2f, -0.2f, 0.8f), 0.08f);
         pouch.kMortar = mortar;
-        World.Animated(pouch.gameObject, ("Idle", 1f, true), ("Release", 0.5f, false), ("Exit", 1f, true))
+        ContainerScene.Animated(pouch.gameObject, ("Idle", 1f, true), ("Release", 0.5f, false), ("Exit", 1f, true))
             .AddTransition("Idle", "Release", trigger: "Release").AddTransition("Release", "Exit");
         Erumpent.kPouch = pouch;
     }
@@ -221,7 +210,7 @@ public class Shed
         Transform p = Thunderbird.transform;
         Thunderbird.kLevelManager = Level;
         Thunderbird.kInstructionsScroll = Instructions;
-        Thunderbird.kGesture = World.Gesture("ThunderbirdGesture", p);
+        Thunderbird.kGesture = ContainerScene.Gesture("ThunderbirdGesture", p);
         Thunderbird.kAppearFx = new GameObject("AppearFx");
         Thunderbird.kAppearFx.transform.SetParent(p);
         Thunderbird.kAppearFx.SetActive(false);
