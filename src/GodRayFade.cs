@@ -58,7 +58,7 @@ public class GodRayFade : MonoBehaviour {
                 float alpha = percentTransition*(kHighAlpha-kLowAlpha);
                 foreach (MeshRenderer renderer in GlowRenderers)
                 {
-                    Color currentColor = renderer.material.color;
+                    Color currentColor = renderer.material.GetColor("_TintColor");
                     currentColor.a = alpha;
                     renderer.material.SetColor("_TintColor", currentColor);
                 }

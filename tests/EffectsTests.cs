@@ -29,7 +29,9 @@ public class EffectsTests
             suitcaseGlow.kSuitcaseLidBone.transform.rotation = Quaternion.Euler(60, 0, 0);
             rays = World.With<GodRayFade>("Rays", typeof(ParticleSystem));
             rays.particles = rays.GetComponent<ParticleSystem>();
-            rays.GlowRenderers = new[] { rays.gameObject.AddComponent<MeshRenderer>() };
+            rays.GlowRenderers = new[] { rays.gameObject.AddComponent<MeshRenderer>(), new GameObject("Ray2").AddComponent<MeshRenderer>() };
+            rays.GlowRenderers[0].material.SetColor("_TintColor", new Color(0.9f, 0.6f, 0.3f));
+            rays.GlowRenderers[1].material.SetColor("_TintColor", new Color(0.5f, 0.5f, 1f));
             bounce = World.With<SuitcaseLightBounce>("Bounce");
             bounce.lidBone = suitcaseGlow.kSuitcaseLidBone;
             godray = World.With<Bedroom_Godray>("Godray", typeof(MeshRenderer));
@@ -81,6 +83,10 @@ public class EffectsTests
         World.Wait(1.1f);
         Assert.Equal(0f, quad.material.color.a, 3);
         Assert.Equal(0f, Alpha(rays), 3);
+        rays.FadeIn();
+        World.Wait(0.5f);
+        Assert.Equal(new Color(0.9f, 0.6f, 0.3f, 0.25f).ToString(), rays.GlowRenderers[0].material.GetColor("_TintColor").ToString());
+        Assert.Equal(new Color(0.5f, 0.5f, 1f, 0.25f).ToString(), rays.GlowRenderers[1].material.GetColor("_TintColor").ToString());
 
         Assert.Equal(Mathf.Sin(Time.time), godray.GetComponent<Renderer>().material.GetTextureOffset("_MainTex").y, 3);
         Assert.Equal(Mathf.Abs(Mathf.Sin(Time.time)), pulse.GetComponent<Renderer>().material.GetColor("_TintColor").r, 3);
