@@ -56,6 +56,32 @@ public class ContainerScene
     public static AudioClip Clip(string name, float seconds = 1f) =>
         AudioClip.Create(name, (int)(seconds * 8000), 1, 8000, false);
 
+    /// <summary>A level's ambience in its plainest form: four blank quad clips and the given random sounds.</summary>
+    public static AmbientData Ambience(params RandomSpatializedAudio[] random) => new AmbientData
+    {
+        ambientQuadData = new AmbientQuadData
+        {
+            north = Clip("north"), east = Clip("east"), south = Clip("south"), west = Clip("west"),
+            fadeInTime = 1f, fadeOutTime = 1f, ambientMixLevel = -3f
+        },
+        randomizedSpatializedAudio = random
+    };
+
+    /// <summary>A random spatialised sound with one blank clip, played each second on a sphere
+    /// of radius 5 around the centre, at azimuth 90 and the given elevation.</summary>
+    public static RandomSpatializedAudio Random3D(Vector3 center, float elevation)
+    {
+        RandomSpatializedAudio random = Make<RandomSpatializedAudio>("RandomAudio");
+        random.transform.position = center;
+        random.minDelay = random.maxDelay = 1f;
+        random.shapeRadius = 5f;
+        random.randomizedSphereAudio = new[]
+        {
+            new RandomizedAudioSphereData { audioClip = Clip("bird"), randomWeight = 1f, minAzimuth = 90, maxAzimuth = 90, minElevation = elevation, maxElevation = elevation },
+        };
+        return random;
+    }
+
     public static T Make<T>(string name, Transform parent = null) where T : Component
     {
         GameObject go = new GameObject(name);
@@ -85,11 +111,13 @@ public class ContainerScene
         Pivots = Make<PivotManager>("Pivots", root);
         Pivots.LeftHandPivot = new GameObject("LeftHandPivot");
         Pivots.RightHandPivot = new GameObject("RightHandPivot");
-        Pivots.WandLevitatePivot = new GameObject("WandLevitatePivot");
         Pivots.ScrollPivot = new GameObject("ScrollPivot");
         Pivots.ScrollPivot.transform.position = new Vector3(0.2f, -0.3f, 0.5f);
 
         Wand = Make<Wand>("Wand", root);
+        Pivots.WandLevitatePivot = new GameObject("WandLevitatePivot");
+        Pivots.WandLevitatePivot.transform.SetParent(Wand.transform, false);
+        Pivots.WandLevitatePivot.transform.localPosition = new Vector3(0, 0, 0.8f);
         Wand.gameObject.AddComponent<WandFloater>();
         Wand.Renderers = new Renderer[] { Wand.gameObject.AddComponent<MeshRenderer>() };
         Wand.Spinner = Make<DaydreamSpinner>("DaydreamSpinner", root);
@@ -210,6 +238,7 @@ public class ContainerScene
                 LevelManager = endTag;
                 break;
         }
+        if (LevelManager != null) LevelManager.ambientAudioData = Ambience(Random3D(Vector3.zero, 30f));
     }
 
     private static BedroomLevelManager Bedroom()

@@ -19,7 +19,7 @@ public static class Program
         if (args.Length > 0) scene.Game.NextLevel = args[0];
         SceneManager.sceneLoaded += (s, mode) => Console.WriteLine("[Scene] loaded " + s.name);
         SceneManager.sceneUnloaded += s => Console.WriteLine("[Scene] unloaded " + s.name);
-        Console.WriteLine("Commands: look | aim <name> | aim <yaw> <pitch> | trace <name> | click | app | touch <x> <y> | wait <seconds> | quit");
+        Console.WriteLine("Commands: look | aim <name> | aim <yaw> <pitch> | trace <name> | twist <degrees> | click | app | touch <x> <y> | wait <seconds> | quit");
         Host.Frame(FrameTime);
         string line;
         while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
@@ -46,6 +46,14 @@ public static class Program
                 case "aim":
                     GvrController.Orientation = Quaternion.Euler(-Number(words, 2), Number(words, 1), 0);
                     Host.Frame(FrameTime);
+                    break;
+                case "twist":
+                    // A player's wrist turns about 2 degrees a frame.
+                    for (float left = Number(words, 1); Mathf.Abs(left) > 0; left -= Mathf.Clamp(left, -2f, 2f))
+                    {
+                        GvrController.Orientation *= Quaternion.Euler(0, 0, Mathf.Clamp(left, -2f, 2f));
+                        Host.Frame(FrameTime);
+                    }
                     break;
                 case "click":
                     Press(v => GvrController.ClickButton = v);
@@ -76,12 +84,13 @@ public static class Program
         FxPlayer video = Object.FindObjectOfType<FxPlayer>();
         Collider pointed = scene.Input.Raycaster.CurrentHitInfo.collider;
         Console.WriteLine(string.Format(CultureInfo.InvariantCulture,
-            "[Status] t={0:F2}s level={1} wand={2} pointer={7} video={3} music={4} blackout={5} alpha={6:F2}",
+            "[Status] t={0:F2}s level={1} wand={2} pointer={7} vo={8} video={3} music={4} blackout={5} alpha={6:F2}",
             Time.time, scene.Level.isLoaded ? scene.Level.name : "-", scene.Wand.Enabled ? "on" : "off",
             video == null ? "-" : video.isPlaying() ? "playing" : "stopped",
             scene.Audio.MusicIsPlaying() ? "playing" : "silent",
             scene.Blackout.gameObject.activeSelf ? scene.Blackout.State.ToString() : "hidden",
-            scene.Blackout.GetComponent<Renderer>().material.color.a, pointed != null ? pointed.name : "-"));
+            scene.Blackout.GetComponent<Renderer>().material.color.a, pointed != null ? pointed.name : "-",
+            scene.VO.VOHasPlayed(scene.VO.GetLastVOPlayed()) ? scene.VO.GetLastVOPlayed().ToString() : "-"));
     }
 
     private static void Press(Action<bool> button)

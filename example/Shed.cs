@@ -186,7 +186,7 @@ public class Shed
         Erumpent.kIngredients = new MuskIngredient[3];
         for (int i = 0; i < 3; i++)
         {
-            MuskIngredient ingredient = Part<MuskIngredient>("Ingredient" + kinds[i], p, new Vector3(-0.5f + 0.2f * i, -0.2f, 0.8f), 0.08f);
+            MuskIngredient ingredient = Part<MuskIngredient>("Ingredient" + kinds[i], p, new Vector3(-0.5f + 0.2f * i, -0.3f, 0.8f), 0.08f);
             ingredient.kIngredientType = kinds[i];
             ingredient.kMortar = mortar;
             ContainerScene.Animated(ingredient.gameObject, ("IdleDrawer", 1f, true), ("ToDesk", 0.5f, false), ("IdleDesk", 1f, true),

@@ -3,38 +3,11 @@ using Xunit;
 
 public class AudioTests
 {
-    private static AmbientData Ambient(params RandomSpatializedAudio[] random) => new AmbientData
-    {
-        ambientQuadData = new AmbientQuadData
-        {
-            north = ContainerScene.Clip("north"), east = ContainerScene.Clip("east"),
-            south = ContainerScene.Clip("south"), west = ContainerScene.Clip("west"),
-            fadeInTime = 1f, fadeOutTime = 1f, ambientMixLevel = -3f
-        },
-        randomizedSpatializedAudio = random
-    };
-
-    private static RandomSpatializedAudio Random3D(Vector3 center, float elevation)
-    {
-        RandomSpatializedAudio random = ContainerScene.Make<RandomSpatializedAudio>("RandomAudio");
-        random.transform.position = center;
-        random.minDelay = random.maxDelay = 1f;
-        random.shapeRadius = 5f;
-        random.randomizedSphereAudio = new[]
-        {
-            new RandomizedAudioSphereData { audioClip = ContainerScene.Clip("bird"), randomWeight = 1f, minAzimuth = 90, maxAzimuth = 90, minElevation = elevation, maxElevation = elevation },
-        };
-        random.randomizedCubeAudio = new[] { new RandomizedAudioCubeData { audioClip = ContainerScene.Clip("creak"), randomWeight = 0f } };
-        return random;
-    }
-
     [Fact]
     public void J24_SceneAudioFadesInFollowsTheHeadPlaysRandomSoundsAndIsSoftKilled()
     {
-        ContainerScene scene = World.Start(level: "Empty");
-        RandomSpatializedAudio random = Random3D(new Vector3(0, 1, 0), 30f);
-        Host.Frame(World.Frame);
-        scene.Audio.FadeInAmbientAudio(Ambient(random));
+        ContainerScene scene = World.Start(level: "Shed");
+        RandomSpatializedAudio random = World.Level<ShedLevelManager>(scene).ambientAudioData.randomizedSpatializedAudio[0];
         AudioSource[] quad = scene.Ambient.GetComponents<AudioSource>();
         Assert.Equal(new[] { "north", "south", "east", "west" }, System.Array.ConvertAll(quad, s => s.clip.name));
         Assert.True(quad[0].isPlaying && quad[0].loop);
@@ -57,7 +30,7 @@ public class AudioTests
         GvrAudioSource randomSource = random.GetComponent<GvrAudioSource>();
         Assert.True(randomSource.isPlaying);
         Assert.Equal("bird", randomSource.clip.name);
-        World.Near(new Vector3(0, 1, 0) + 5f * new Vector3(Mathf.Cos(30 * Mathf.Deg2Rad), Mathf.Sin(30 * Mathf.Deg2Rad), 0), random.transform.position);
+        World.Near(5f * new Vector3(Mathf.Cos(30 * Mathf.Deg2Rad), Mathf.Sin(30 * Mathf.Deg2Rad), 0), random.transform.position);
 
         scene.Audio.SoftKillSceneAudio();
         Assert.False(scene.Audio.AudioIsActive());
@@ -70,7 +43,8 @@ public class AudioTests
     public void Audio_RandomSoundsGoInListOrderThenByWeight()
     {
         ContainerScene scene = World.Start(level: "Empty");
-        RandomSpatializedAudio random = Random3D(Vector3.zero, 0f);
+        RandomSpatializedAudio random = ContainerScene.Random3D(Vector3.zero, 0f);
+        random.randomizedCubeAudio = new[] { new RandomizedAudioCubeData { audioClip = ContainerScene.Clip("creak"), randomWeight = 0f } };
         random.lowPassFilterData.isEnabled = true;
         random.lowPassFilterData.cutoffFrequency = 800f;
         Host.Frame(World.Frame);

@@ -38,18 +38,16 @@ public class PuzzleTests
     {
         World.ClickAt(potion.transform.position);
         Assert.Same(potion, scene.Player.HeldItem);
-        scene.Pivots.WandLevitatePivot.transform.position = shed.Graphorn.kCauldron.transform.position;
+        ContainerScene.AimAt(shed.Graphorn.kCauldron.transform.position);
         Assert.True(World.WaitFor(() => potion.kState == PuzzlePotion.PuzzlePotionState.Pour, 5f));
         Assert.True(World.WaitFor(() => potion.kState != PuzzlePotion.PuzzlePotionState.Pour, 3f));
         World.WaitFor(() => potion.kState == PuzzlePotion.PuzzlePotionState.Idle, 3f);
-        scene.Pivots.WandLevitatePivot.transform.position = Vector3.zero;
     }
 
     [Fact]
     public void J13_PotionsPouredGreenPurpleRedCompleteTheGraphornPuzzle()
     {
         Shed shed = World.StartInShed(out ContainerScene scene);
-        World.Gaze();
         shed.Level.BeginPuzzle(EBeastPuzzle.Graphorn);
         Assert.True(World.WaitFor(() => shed.Graphorn.kGesture.gameObject.activeSelf, 3f));
         Assert.False(shed.Graphorn.kCauldron.gameObject.activeSelf);
@@ -92,7 +90,6 @@ public class PuzzleTests
     public void J14_GroundIngredientsAndThePouchCompleteTheErumpentPuzzle()
     {
         Shed shed = World.StartInShed(out ContainerScene scene);
-        World.Gaze();
         ErumpentPuzzle puzzle = shed.Erumpent;
         shed.Level.BeginPuzzle(EBeastPuzzle.Erumpent);
         Assert.True(World.WaitFor(() => puzzle.kGesture.gameObject.activeSelf, 3f));
