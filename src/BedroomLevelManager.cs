@@ -137,8 +137,8 @@ public class BedroomLevelManager : LevelManager
                
                 break;
 
-            // Both the coroutine and a click can reach this state, and each one re-runs this block
-            // and adds another fade-out listener.
+            // Both the coroutine and a click can reach this state, but only the first one, from
+            // MOMENT_OF_REFLECTION, runs this block.
             case InternalState.SUITCASE_AT_FACE:
                 playerManager.PlayerWand.Enabled = false;
                 BlackoutController.OnFadeOutFinish.AddListener(AnimateSuitcaseToFace);
@@ -163,7 +163,8 @@ public class BedroomLevelManager : LevelManager
     private System.Collections.IEnumerator WaitAndGoIntoSuitcase()
     {
         yield return new WaitForSeconds(3);
-        UpdateState(InternalState.SUITCASE_AT_FACE);
+        if (currentState == InternalState.MOMENT_OF_REFLECTION)
+            UpdateState(InternalState.SUITCASE_AT_FACE);
     }
 
     public void SuitCaseOpened()
@@ -173,7 +174,8 @@ public class BedroomLevelManager : LevelManager
 
     public void BeginTransition()
     {
-        UpdateState(InternalState.SUITCASE_AT_FACE);
+        if (currentState == InternalState.MOMENT_OF_REFLECTION)
+            UpdateState(InternalState.SUITCASE_AT_FACE);
     }
 
     public void AnimateSuitcaseToFace()

@@ -98,10 +98,11 @@ public class ErumpentPuzzleFx : MonoBehaviour {
 					kParticleEnd.Play();
 					status = true;
 				}
+				counter += Time.deltaTime * kAnimSpeed;
 			}
 
-			// counter stops growing after the pour ends, so the splash stops only if kFadeOutTime
-			// is no more than about kDuration plus one step.
+			// counter keeps growing after the pour ends, so the splash stops once it passes
+			// kFadeOutTime.
 			if(counter > kFadeOutTime){
 					kParticleEnd.Stop();
 			}

@@ -64,6 +64,8 @@ public class ErumpentScroll : MonoBehaviour
 
     public void Close()
     {
+        // A fade-in still waiting from Open is dropped, so a closed scroll shows no icons.
+        StopAllCoroutines();
         scroll.Close();
         StartCoroutine(delayedFadeOut());
     }

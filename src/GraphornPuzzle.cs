@@ -272,10 +272,12 @@ public class GraphornPuzzle : MonoBehaviour
 
 	/// <summary>
 	/// potionOrderIndex always stays below sCorrectOrder.Length while pours are scored, since
-	/// reaching the length moves the state to PuzzleComplete.
+	/// reaching the length moves the state to PuzzleComplete and pours are scored only InPuzzle.
 	/// </summary>
 	private void OnPotionPoured(PuzzlePotion potion)
 	{
+		if(kState != GraphornPuzzleState.InPuzzle)
+			return;
 		if(potion.kPotionColor == sCorrectOrder[potionOrderIndex])
 		{
 			potionOrderIndex++;

@@ -99,10 +99,11 @@ public class GraphornPuzzleFx : MonoBehaviour {
 					kParticleEnd.Play();
 					status = true;
 				}
+				counter += Time.deltaTime * kAnimSpeed;
 			}
 
-			// Once the pour ends counter stops increasing, so this stop can only fire when
-			// kFadeOutTime is shorter than that time.
+			// counter keeps increasing after the pour ends, so the splash stops once it passes
+			// kFadeOutTime.
 			if(counter > kFadeOutTime){
 					kParticleEnd.Stop();
 			}

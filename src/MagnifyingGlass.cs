@@ -52,7 +52,7 @@ public class MagnifyingGlass : IInteractive {
 		if(kShadowCard != null) {
         	kShadowCard.Animate(duration);
 		}
-        // Appear or Disappear during this wait is undone by the layer restore below.
+        // Disappear stops this routine, so the layer restore below never unhides a hidden glass.
         yield return new WaitUntil(() => (anim.GetCurrentAnimatorStateInfo(0).IsName("Idle")));
         
         gameObject.layer = layer;
@@ -69,6 +69,8 @@ public class MagnifyingGlass : IInteractive {
     public void Disappear()
     {
         anim.SetTrigger("Disappear");
+        StopAllCoroutines();
+        busy = false;
         // Removing the glass from raycasts keeps a hidden glass from taking clicks.
         gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
     }

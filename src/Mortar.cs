@@ -10,7 +10,7 @@ using System.Collections.Generic;
 public class Mortar : MonoBehaviour
 {
 	/// <summary>
-	/// Three ingredients; HasAllIngredients is true once currentIngredientIndex reaches 3.
+	/// Three ingredients; HasAllIngredients is true once all three have been ground.
 	/// </summary>
 	private static readonly MuskIngredient.MuskIngredientType[] sIngredientOrder = new MuskIngredient.MuskIngredientType[]
 	{
@@ -37,7 +37,7 @@ public class Mortar : MonoBehaviour
 	public GameObject kHideTarget;
 	public int kNumberOfIngredientsGround = 0;
 
-	public bool HasAllIngredients { get { return currentIngredientIndex == sIngredientOrder.Length; } }
+	public bool HasAllIngredients { get { return kNumberOfIngredientsGround == sIngredientOrder.Length; } }
 	public Vector3 PouchTargetPosition { get { return kAbove.transform.position; } }
 
 	private Animator anim;

@@ -90,9 +90,8 @@ public class PlayerProgression
 
     public void ResetPuzzles()
     {
-        // Assigning to existing keys while enumerating can throw on some runtimes because it
-        // counts as a modification.
-        foreach (KeyValuePair<EBeastPuzzle, bool> kPuz in PuzzlesCompleted)
+        // The keys are copied first, since assigning while enumerating throws on some runtimes.
+        foreach (KeyValuePair<EBeastPuzzle, bool> kPuz in new List<KeyValuePair<EBeastPuzzle, bool>>(PuzzlesCompleted))
         {
             PuzzlesCompleted[kPuz.Key] = false;
         }

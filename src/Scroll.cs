@@ -18,7 +18,7 @@ public class Scroll : IInteractive
     Quaternion initialRotation = Quaternion.identity;
 
     //gotta destroy the pivot on destroy if we create it on the fly.
-    bool destroyPivot = true;
+    bool destroyPivot = false;
 
     public override void OnBeginRayHit(Ray ray, RaycastHit hit)
     {
@@ -43,12 +43,12 @@ public class Scroll : IInteractive
     {
         if (target == null)
         {
+            destroyPivot = target == null;
             target = new GameObject("FixedScrollPivot");
             target.transform.position = PivotManager.Instance.ScrollPivot.transform.position;
             return false;
         }
 
-        destroyPivot = target == null;
         initialWorldPosition = transform.position;
         initialRotation = transform.rotation;
         currentTime = 0.0f;

@@ -59,8 +59,11 @@ public class ScrollGraphorn : IInteractive
             case ScrollState.Opening: return false;
             case ScrollState.Closing: return false;
             case ScrollState.Closed: return false;
-            // Only the Idle case acts, so Open also returns false and the automatic OnClick later
-            // does nothing.
+            case ScrollState.Open:
+                anim.SetTrigger("Click2");
+                State = ScrollState.Closing;
+                StartCoroutine(waitForCloseState());
+                return true;
             case ScrollState.Idle:
                 //Play the opening animation
                 anim.SetTrigger("Click1");

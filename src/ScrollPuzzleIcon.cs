@@ -59,7 +59,7 @@ public class ScrollPuzzleIcon : IInteractive {
       // zero.
       float value = remap(Mathf.Sin(kGlowRate * Time.time), kSourceMinMax.x, kSourceMinMax.y, kTargetMinMax.x, kTargetMinMax.y);
       float value2 = remap(Mathf.Cos(kGlowRate * Time.time), kSourceMinMax.x, kSourceMinMax.y, kTargetMinMax.x, kTargetMinMax.y);
-      material.SetColor("_TintColor", tint);
+      material.SetColor("_TintColor", tint * value * intensity);
       if (kUseScale) {
         // Only X and Z pulse; Y keeps its original scale.
         transform.localScale = defaultLocalScale + new Vector3(value2 * 0.05f, 0f, value2 * 0.05f);

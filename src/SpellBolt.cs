@@ -7,7 +7,8 @@ using UnityEngine;
 public class SpellBolt : MonoBehaviour {
     /// <summary>
     /// Pushes a rigidbody toward a target with noise and stops within StopSeekingDistance. Two
-    /// seconds later it returns to its start, and it seeks again two seconds after that.
+    /// seconds later it returns to its start, and with a TargetObject it seeks again two seconds
+    /// after that.
     /// </summary>
     public Vector3 WorldSpaceTarget = Vector3.zero;
     public float StopSeekingDistance = 0.2f;
@@ -95,6 +96,9 @@ public class SpellBolt : MonoBehaviour {
         // Only the pose is restored; the velocity is left as it is.
         transform.position = initialPosition;
         transform.rotation = initialRotation;
-        StartCoroutine(seekAfterSeconds(2.0f, TargetObject));
+        if (TargetObject != null)
+        {
+            StartCoroutine(seekAfterSeconds(2.0f, TargetObject));
+        }
     }
 }

@@ -114,6 +114,7 @@ public class SpellBook_Icon : MonoBehaviour {
 		// Clicking sends the icon back to its wait and resets the fade, so after the next wait it
 		// fades in from zero.
 		opened = false;
+		count = 0;
 		time = 0;
 	}
 

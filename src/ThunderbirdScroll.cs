@@ -60,6 +60,8 @@ public class ThunderbirdScroll : MonoBehaviour
 
     public void Close()
     {
+        // A fade-in still waiting from Open is dropped, so a closed scroll shows no icons.
+        StopAllCoroutines();
         scroll.Close();
         StartCoroutine(delayedFadeOut());
     }

@@ -33,7 +33,14 @@ public class BedroomTests
         Assert.Equal(BedroomLevelManager.InternalState.FADING, bedroom.currentState);
         Assert.False(scene.Wand.Enabled);
         Assert.Equal(BlackoutShaderController.FadeState.FadingOut, bedroom.BlackoutController.State);
-        Assert.True(World.WaitFor(() => scene.Level.name == "Shed", 6f));
+        bool exited = false, reentered = false;
+        Assert.True(World.WaitFor(() =>
+        {
+            reentered |= exited && bedroom.currentState != BedroomLevelManager.InternalState.EXIT;
+            exited |= bedroom.currentState == BedroomLevelManager.InternalState.EXIT;
+            return scene.Level.name == "Shed";
+        }, 6f));
+        Assert.False(reentered);
     }
 
     [Fact]

@@ -69,9 +69,12 @@ public class ClickableTests
         Assert.Equal(0.5f, glass.kShadowCard.GetComponent<Renderer>().material.color.a, 1);
         World.Wait(0.6f);
         Assert.Equal(0, glass.gameObject.layer);
+        World.ClickAt(glass.transform.position);
         glass.Disappear();
-        Host.Frame(World.Frame);
+        World.Wait(1.1f);
         Assert.True(glass.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("DisappearAnim"));
+        World.Wait(1f);
+        Assert.Equal(LayerMask.NameToLayer("Ignore Raycast"), glass.gameObject.layer);
 
         World.ClickAt(toy.transform.position);
         Assert.True(toy.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("OnClickAnim"));

@@ -133,6 +133,13 @@ public class EnclosureTests
         Assert.True(World.WaitFor(() => level.kState == ErumpentLevelManager.ErumpentState.WaitForInteraction, 12f));
         Assert.True(scene.VO.VOHasPlayed(VOManager.VO.VO_33_ALL_CREATURES_EXPERIENCE_OUTRO));
         Assert.False(scene.VO.VOHasPlayed(VOManager.VO.VO_29_ERUMPENT_ENCLOSURE_OUTRO));
+        level.kScroll.Open();
+        level.kScroll.Close();
+        World.Wait(1.5f);
+        level.kScroll.UseInteractionIcons();
+        level.kScroll.Open();
+        World.Wait(1f);
+        Assert.False(level.kScroll.kDrawCloserIcon.kCanClick);
     }
 
     [Fact]

@@ -121,6 +121,13 @@ public class KitTests
         Assert.Equal("[0: clip0,  1: clip1,  2: clip2]", state.ToString());
         state.StateType = VideoAnimationStateType.RandomSequence;
         for (int i = 0; i < 20; i++) Assert.InRange(state.NextClipIndex, 0, 2);
+
+        ScrollGraphorn auto = World.With<ScrollGraphorn>("AutoScroll");
+        ContainerScene.Animated(auto.gameObject, ("spellBook_idle", 1f, true), ("spellBook_openIdle", 1f, true))
+            .AddTransition("spellBook_idle", "spellBook_openIdle", trigger: "Click1").AddTransition("spellBook_openIdle", "spellBook_idle", trigger: "Click2");
+        auto.anim = auto.GetComponent<Animator>();
+        Assert.True(auto.OnClick());
+        Assert.True(World.WaitFor(() => auto.State == ScrollGraphorn.ScrollState.Closed, 5f));
     }
 
     [Fact]

@@ -67,6 +67,7 @@ public class PuzzleTests
         Assert.Equal(GraphornPuzzle.GraphornPuzzleState.InPuzzle, shed.Graphorn.kState);
         Pour(scene, shed, Potion(PuzzlePotion.PotionColor.Red));
         Assert.True(shed.Graphorn.kCompleteParticles.isPlaying);
+        Potion(PuzzlePotion.PotionColor.Green).OnFinishPour.Invoke(Potion(PuzzlePotion.PotionColor.Green));
 
         Assert.True(World.WaitFor(() => scene.Player.Progression.PuzzleHasBeenCompleted(EBeastPuzzle.Graphorn), 6f));
         Assert.True(shed.Graphorn.kMedicineBottle.kFillEffect.gameObject.activeSelf);
@@ -111,6 +112,7 @@ public class PuzzleTests
             World.Wait(0.1f);
         }
         Assert.Equal(3, puzzle.kMortar.kNumberOfIngredientsGround);
+        Assert.True(puzzle.kMortar.HasAllIngredients);
         Assert.True(scene.VO.VOHasPlayed(VOManager.VO.VO_41_ALL_NEARLY_DONE));
         Assert.Equal(ErumpentPuzzle.ErumpentPuzzleState.WaitForPouch, puzzle.kState);
 

@@ -200,6 +200,7 @@ namespace UnityEngine
         }
         public void StopCoroutine(Coroutine routine) => Host.StopCoroutine(this, routine, null);
         public void StopCoroutine(IEnumerator routine) => Host.StopCoroutine(this, null, routine);
+        public void StopAllCoroutines() => Host.StopCoroutines(this);
 
         public void Invoke(string methodName, float time) => Host.Invoke(this, methodName, time, -1);
         public void CancelInvoke() => Host.CancelInvoke(this, null);
