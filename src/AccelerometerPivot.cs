@@ -13,8 +13,8 @@ public class AccelerometerPivot : MonoBehaviour {
     void FixedUpdate() {
 
         // Gravity is rotated into the controller frame and added to the accelerometer reading to
-        // cancel it out.
-        Vector3 accel = GvrController.Accel + Quaternion.Inverse(GvrController.Orientation) * gravity;
+        // cancel it out, and the sum is rotated back into the world frame of the velocity.
+        Vector3 accel = GvrController.Orientation * (GvrController.Accel + Quaternion.Inverse(GvrController.Orientation) * gravity);
         velocity += Time.deltaTime * accel;
         Vector3 position = transform.position + Time.deltaTime * velocity;
         averagePosition.Push(position);

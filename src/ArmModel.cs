@@ -25,7 +25,8 @@ public class ArmModel : GvrArmModel
                     instance = controller.GetComponent<ArmModel>();
                     // The accelerometer is turned on the first time the instance is found on the
                     // controller.
-                    instance.useAccelerometer = true;
+                    if (instance != null)
+                        instance.useAccelerometer = true;
                 }
             }
 

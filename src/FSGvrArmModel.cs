@@ -181,7 +181,7 @@ public class FSGvrArmModel : MonoBehaviour
         wristRotation = ControllerRelativeToCamera * GvrController.Orientation;
 
         // This local shadows the field. this.filteredAccel is the stored filter state.
-        Vector3 filteredAccel = wristRotation * (ControllerRelativeToCamera * GvrController.Accel);
+        Vector3 filteredAccel = wristRotation * GvrController.Accel;
 
         // The vertical component is reduced by GRAVITY_FORCE before the MIN_ACCEL test.
         filteredAccel.y -= GRAVITY_FORCE;

@@ -47,6 +47,7 @@ public class GestureHandler : IInteractive
 
     bool gestureCompleted = false;
     bool fadingOut = false;
+    bool completeRaised = false;
     public float preInterpOut = 3.0f;
     public float newValue, diff;
     float previousValue = 0;
@@ -114,20 +115,21 @@ public class GestureHandler : IInteractive
         {
             float newFade = Mathf.Lerp(currentFade, 0, interpSpeed);
             gestureRenderer.material.SetFloat("_Fade", newFade);
-            // Once faded, OnComplete is invoked on every frame while the finish particles are
-            // stopped, not just once.
-            if (newFade < 0.01f)
+            // Once faded, OnComplete is invoked once, when the finish particles have stopped.
+            if (newFade < 0.01f && !completeRaised)
             {
                 if (FinishParticles != null)
                 {
                     if (FinishParticles.isStopped)
                     {
                         OnComplete.Invoke();
+                        completeRaised = true;
                     }
                 }
                 else
                 {
                     OnComplete.Invoke();
+                    completeRaised = true;
                 }
             }
         }
@@ -191,6 +193,7 @@ public class GestureHandler : IInteractive
         gestureCompleted = false;
         interpSpeed = 0.1f;
         fadingOut = false;
+        completeRaised = false;
         if (AmbientParticles != null)
         {
             var particleSystemEmitterModule = AmbientParticles.emission;

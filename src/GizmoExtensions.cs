@@ -36,6 +36,10 @@ public static class GizmoExtensions {
 #if UNITY_EDITOR
     Gizmos.color = color;
 		Gizmos.DrawLine(start, end);
+
+    Handles.BeginGUI();
+    DrawString(color, (start + end) * 0.5f, text);
+    Handles.EndGUI();
 #endif
   }
 
@@ -94,7 +98,7 @@ public static class GizmoExtensions {
     int width = 256;
     int height = 256;
 
-    int stride = width - 1;
+    int stride = width;
 
     Texture2D circle = new Texture2D(width, height);
 
@@ -103,7 +107,7 @@ public static class GizmoExtensions {
 
     // Bressenham's circle draw for drawing pixels in an array
     int x = 0;
-    int y = height / 2;
+    int y = height / 2 - 1;
     int p = 0;
 
     while (y >= x) {

@@ -51,12 +51,11 @@ public class Spline : MonoBehaviour
         }
 
         /// <summary>
-        /// Divides the absolute distance by the span without subtracting StartLength, so the result
-        /// only runs 0..1 for a segment starting at zero.
+        /// The distance into this segment over its span, 0..1 within the range.
         /// </summary>
         public float RelativeT(float distance)
         {
-            return distance / (EndLength - StartLength);
+            return (distance - StartLength) / (EndLength - StartLength);
         }
     }
 
@@ -110,15 +109,14 @@ public class Spline : MonoBehaviour
     }
 
     /// <summary>
-    /// Indices past the end clamp to the last stored point, which is returned untransformed even in
-    /// Self space.
+    /// Indices past the end clamp to the last stored point, transformed like every other point.
     /// </summary>
     public Vector3 GetPoint(int n)
     {
         // Just return the last point if n >= Points.Length
         if (n >= Points.Length)
         {
-            return Points[Points.Length - 1];
+            return GetPoint(Points.Length - 1);
         }
 
         // Else return it transformed by spline space
@@ -311,9 +309,9 @@ public class Spline : MonoBehaviour
         SegmentRanges = new SegmentRange[numSegments];
         for (var i = 0; i < numSegments; i++)
         {
-            // Start is the previous segment's length only, not a running sum; for lengths 2, 3, 4
-            // the ranges are 0-2, 2-5, 3-7.
-            SegmentRanges[i].StartLength = (i - 1) < 0 ? 0f : SegmentLengths[i - 1];
+            // Start is where the previous segment ends; for lengths 2, 3, 4 the ranges are 0-2,
+            // 2-5, 5-9.
+            SegmentRanges[i].StartLength = (i - 1) < 0 ? 0f : SegmentRanges[i - 1].EndLength;
             SegmentRanges[i].EndLength = SegmentRanges[i].StartLength + SegmentLengths[i];
         }
     }
@@ -334,7 +332,7 @@ public class Spline : MonoBehaviour
         }
 
         var relativeT = SegmentRanges[currentSegment].RelativeT(distance);
-        return Evaluate(currentSegment, t);
+        return Evaluate(currentSegment, relativeT);
     }
 
     /// <summary>
@@ -473,8 +471,7 @@ public class Spline : MonoBehaviour
     }
 
     /// <summary>
-    /// Sums 100 chords of step 0.01 over t = 0..0.99, so the final 1% of the segment is not
-    /// counted.
+    /// Sums 100 chords of step 0.01 over t = 0..1.
     /// </summary>
     float calculate_length(int segment)
     {
@@ -484,7 +481,7 @@ public class Spline : MonoBehaviour
 
         for (int i = 0; i < defaultLengthMaxIter; i++)
         {
-            var t = i * step;
+            var t = (i + 1) * step;
             var current = Evaluate(segment, t);
             var dx = Vector3.Distance(previous, current);
             length += dx;

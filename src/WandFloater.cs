@@ -91,7 +91,7 @@ public class WandFloater : MonoBehaviour {
                 break;
             case WandFloaterState.Follow:
                 // The pivot is eased toward, so a moving scroll pivot pulls the wand along gently.
-                FloatTargetPosition = Vector3.Lerp(transform.position, 
+                FloatTargetPosition = Vector3.Lerp(transform.position - Offset, 
                     PivotManager.Instance.ScrollPivot.transform.position, 
                     PivotLerpRate);
                 FloatTargetRotation = Quaternion.Euler(Vector3.up);

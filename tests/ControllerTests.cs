@@ -65,7 +65,8 @@ public class ControllerTests
         Assert.Equal(1, disconnected);
         Assert.False(scene.Wand.IsConnected);
         Assert.True(scene.Wand.Spinner.gameObject.activeSelf);
-        Assert.True((scene.Wand.transform.position - scene.Pivots.ScrollPivot.transform.position).magnitude < 0.15f);
+        World.Wait(2f);
+        Assert.True((scene.Wand.transform.position - scene.Pivots.ScrollPivot.transform.position).magnitude < 0.03f);
 
         GvrController.State = GvrConnectionState.Connected;
         World.Wait(0.5f);

@@ -8,7 +8,7 @@ public class MoverTests
     public void J30_MoversAndFollowers()
     {
         ContainerScene scene = World.Start(level: "Empty");
-        Follower follower = null; AxisConstrainedFollower axis = null; ObjectMover mover = null; Spline cubic = null;
+        Follower follower = null; AxisConstrainedFollower axis = null; ObjectMover mover = null; Spline cubic = null, path = null;
         KeepUpRight upright = null; LookAtCamera looker = null; Rotator rotator = null; Rotationaliser spinner = null;
         LerpToTargetRotation lerper = null; ScreenToVertical screen = null; SpellBolt bolt = null; ScaleAtRuntime scaled = null;
         ScaleCollidersWithOpen lid = null; ScaleGraphornCollider jaw = null;
@@ -31,6 +31,10 @@ public class MoverTests
             mover.totalMoveSeconds = 1f;
             cubic = World.With<Spline>("Spline");
             cubic.transform.position = new Vector3(0, 1, 0);
+            path = World.With<Spline>("Path");
+            path.Type = Spline.SplineType.Linear;
+            path.SplineSpace = Space.World;
+            path.Points = new[] { Vector3.zero, new Vector3(0, 0, 2), new Vector3(0, 0, 2), new Vector3(0, 0, 5), new Vector3(0, 0, 5), new Vector3(0, 0, 9) };
             upright = World.With<KeepUpRight>("Upright");
             upright.transform.SetParent(target, false);
             looker = World.With<LookAtCamera>("Looker");
@@ -88,6 +92,8 @@ public class MoverTests
         World.Near(new Vector3(0, 1, 0.5f), cubic.Evaluate(0, 0.5f));
         Assert.Equal(0.5f, cubic.FindNearestInSegment(0, new Vector3(0, 1, 0.5f)), 3);
         Assert.Equal(1, cubic.NumberOfSegments);
+        Assert.Equal(5f, path.SegmentRanges[2].StartLength, 3);
+        World.Near(new Vector3(0, 0, 4.5f), path.Evaluate(0.5f));
 
         target.rotation = Quaternion.Euler(0, 90, 0);
         Host.Frame(World.Frame);
@@ -151,8 +157,12 @@ public class MoverTests
             tester.msg = new GameObject("Text").AddComponent<Text>();
         });
         scene.Arm.MaxDistanceFromCamera = 0.3f;
-        GvrController.Accel = new Vector3(0, 9.8f, 0);
+        GvrController.Orientation = Quaternion.Euler(30, 90, 0);
+        GvrController.Accel = Quaternion.Inverse(GvrController.Orientation) * new Vector3(0, 9.8f, 0);
         World.Wait(0.5f);
+        World.Near(arm.shoulderPosition + new Vector3(0.0111f, -0.05f, 0.15f) * 1.72f, arm.elbowPosition, 0.05f);
+        GvrController.Orientation = Quaternion.identity;
+        GvrController.Accel = new Vector3(0, 9.8f, 0);
         World.Near(Vector3.zero, pivot.transform.position);
         GvrController.Accel = new Vector3(0, 9.8f, 2f);
         World.Wait(0.5f);
@@ -162,6 +172,7 @@ public class MoverTests
         Assert.Equal(0.3f, (scene.Arm.ConstrainedWristPosition - scene.Arm.Offset - scene.Arm.HeadPosition).magnitude, 3);
 
         GvrController.Orientation = Quaternion.Euler(0, 90, 0);
+        float x = pivot.transform.position.x;
         World.Wait(0.1f);
         Assert.Equal(0.14f * 1.72f, (arm.wristPosition - arm.elbowPosition).magnitude, 1);
         World.Near(Quaternion.AngleAxis(17f, Vector3.right) * Vector3.forward, arm.rayDirection);
@@ -170,6 +181,7 @@ public class MoverTests
         GvrController.Accel = new Vector3(0, 9.807f, 5f);
         World.Wait(2f);
         Assert.InRange((wand.Position - wand.Pivot).magnitude, 0.05f, 0.1001f);
+        Assert.True(pivot.transform.position.x > x + 0.1f);
 
         GvrController.Orientation = Quaternion.identity;
 
@@ -186,5 +198,9 @@ public class MoverTests
         GvrController.Orientation = Quaternion.Euler(0, 30, 0);
         Host.Frame(World.Frame);
         Assert.Equal("(0.0, 30.0, 0.0)", tester.msg.text);
+
+        Object.Destroy(scene.Arm);
+        Host.Frame(World.Frame);
+        Assert.Null(ArmModel.Instance);
     }
 }

@@ -31,6 +31,8 @@ public class PuzzleTests
         Assert.True(World.WaitFor(() => gesture.SpellCompleteAudioSource.isPlaying, 1.5f));
         Assert.Equal(0, completed);
         Assert.True(World.WaitFor(() => completed > 0, 3f));
+        World.Wait(0.5f);
+        Assert.Equal(1, completed);
         Assert.True(gesture.GetComponent<Renderer>().material.GetFloat("_Fade") < 0.01f);
     }
 
