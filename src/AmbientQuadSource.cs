@@ -108,12 +108,11 @@ public class AmbientQuadSource : MonoBehaviour
 	{
 		// AudioFader and audio sources initialization
 		audioFader = gameObject.AddComponent<AudioFader>();
-		// The four sources share this GameObject's transform, so all of them move together when
-		// any one is offset below.
-		northSource = gameObject.AddComponent<AudioSource>();
-		southSource = gameObject.AddComponent<AudioSource>();
-		eastSource = gameObject.AddComponent<AudioSource>();
-		westSource = gameObject.AddComponent<AudioSource>();
+		// Each source sits on a child of its own, so each can be offset in its direction below.
+		northSource = new GameObject(MIXER_GROUP_NAME_NORTH).AddComponent<AudioSource>();
+		southSource = new GameObject(MIXER_GROUP_NAME_SOUTH).AddComponent<AudioSource>();
+		eastSource = new GameObject(MIXER_GROUP_NAME_EAST).AddComponent<AudioSource>();
+		westSource = new GameObject(MIXER_GROUP_NAME_WEST).AddComponent<AudioSource>();
 
 		// Error checking
 		if (!audioFader) {
@@ -141,6 +140,10 @@ public class AmbientQuadSource : MonoBehaviour
 		audioFader.RegisterAudioSource(westSource);
 
 		// 3d spatialized sounds
+		northSource.transform.SetParent(transform, false);
+		southSource.transform.SetParent(transform, false);
+		eastSource.transform.SetParent(transform, false);
+		westSource.transform.SetParent(transform, false);
 		northSource.transform.position += sourceDistance * Vector3.forward;
 		southSource.transform.position += sourceDistance * Vector3.back;
 		eastSource.transform.position += sourceDistance * Vector3.right;

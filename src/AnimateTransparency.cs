@@ -40,9 +40,8 @@ public class AnimateTransparency : MonoBehaviour
             color = origColor;
         }
 
-        // CurrentTime starts at Duration, so the first ramp after Start already reads t = 1 and
-        // finishes in a single frame.
-        CurrentTime = Duration;
+        // CurrentTime starts at 0, so the first ramp after Start runs for its full Duration.
+        CurrentTime = 0f;
     }
     void Update()
     {

@@ -91,11 +91,10 @@ public class AudioFader : MonoBehaviour
 	/// Moves the faders to the specified volume instantaneously and stops
 	/// any fading.
 	public void JumpToVolume(float volume) {
-		// JumpToVolume does not push the new level to the sources; it takes effect on the next
-		// register or volume update.
 		currentVolume = Mathf.Clamp (volume, 0.0f, 1.0f);
 		targetVolume = currentVolume;
 		timeToTarget = 0.0f;
+		UpdateAllVolumes ();
 	}
 
 	public void FadeIn(float fadeInTime=0.1f) {

@@ -80,17 +80,18 @@ public class ColorLerper : MonoBehaviour
     {
         ColorA = from;
         ColorB = to;
+        CurrentTime = 0f;
         State = ColorLerpState.Forward;
     }
 
     /// <summary>
-    /// Starts from the shown colour, but CurrentTime is not reset, so a finished lerp jumps
-    /// straight to the new colour.
+    /// Starts from the shown colour and blends over the whole Duration.
     /// </summary>
     public void LerpToColor(Color to)
     {
         ColorA = CurrentColor;
         ColorB = to;
+        CurrentTime = 0f;
         State = ColorLerpState.Forward;
     }
 

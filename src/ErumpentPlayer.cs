@@ -15,9 +15,9 @@ public class ErumpentPlayer : MonoBehaviour
 	{
 		foreach (string text in this.video.creatureData.Data.Keys)
 		{
-			// This compares the sequence id with a frame number. Frame going lower than lastFrame,
+			// This compares the frame with the previous frame. Frame going lower than lastFrame,
 			// such as a loop back to 0, lets the same start fire again.
-			if (this.video.creatureData.Data[text].start == frame && (this.currentSequenceNumber != frame || frame < this.lastFrame))
+			if (this.video.creatureData.Data[text].start == frame && (this.lastFrame != frame || frame < this.lastFrame))
 			{
 				this.currentSequenceNumber = this.video.creatureData.Data[text].id;
 				this.OnSequenceChange.Invoke(this.currentSequenceNumber);

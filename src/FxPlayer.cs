@@ -156,7 +156,7 @@ public class FxPlayer : MonoBehaviour
 			for (int i = 0; i < 2; i++)
 			{
 				this.t = this.createTexture(videoWidth, videoHeight);
-				this.id = this.t.GetNativeTexturePtr().ToInt32();
+				this.id = (int)this.t.GetNativeTexturePtr().ToInt64();
 				this.idToTexture[(uint)this.id] = this.t;
 			}
 			// For example, a height of 1080 gives a _PixHeight of about 0.00185 and a

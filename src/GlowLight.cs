@@ -27,9 +27,8 @@ public class GlowLight : MonoBehaviour {
 
         if (intensity < 2)
         {
-            // Adds to intensity every frame, so it can end past 2; with the default linear curve
-            // the total depends on the frame rate.
-            intensity += 2 * lightIntensity.Evaluate(time);
+            // Follows the curve over time, reaching 2 when the curve reaches 1.
+            intensity = 2 * lightIntensity.Evaluate(time);
             gameObject.GetComponent<Light>().intensity = intensity;
         }
 

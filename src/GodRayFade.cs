@@ -88,16 +88,20 @@ public class GodRayFade : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Time is cleared only when a fade finishes, so switching direction mid-fade keeps the time
-    /// already built up.
+    /// Time is cleared only when a fade finishes; switching direction mid-fade converts the time
+    /// built up, so the alpha carries on from where it is.
     /// </summary>
     public void FadeIn()
     {
+        if (kFadeState == FadeState.FadingOut)
+            kCurrentTime = (1.0f - kCurrentTime/kFadeOutDuration)*kFadeInDuration;
         kFadeState = FadeState.FadingIn;
     }
 
     public void FadeOut()
     {
+        if (kFadeState == FadeState.FadingIn)
+            kCurrentTime = (1.0f - kCurrentTime/kFadeInDuration)*kFadeOutDuration;
         kFadeState = FadeState.FadingOut;
         // The particles stop at once, while the glow fades over time.
         particles.Stop();

@@ -329,9 +329,9 @@ public class GraphornPlayer : MonoBehaviour
             // playback is not reported.
             if (video.creatureData.Data[key].start == frame)
             {
-                // This compares the frame to a section id, not to the previous frame; the second
-                // test lets a backwards jump onto a start frame fire again.
-                if ((currentSequenceNumber != frame) || (frame < lastFrame)) //must always fire backwards
+                // This compares the frame to the previous frame, so a section fires once on
+                // arrival; the second test lets a backwards jump onto a start frame fire again.
+                if ((lastFrame != frame) || (frame < lastFrame)) //must always fire backwards
                 {
                     currentSequenceNumber = video.creatureData.Data[key].id;
                     OnSequenceChange.Invoke(currentSequenceNumber);

@@ -39,9 +39,9 @@ public class ThunderbirdPlayer : MonoBehaviour
         {
             if (video.creatureData.Data[key].start == frame)
             {
-                // As in GraphornPlayer, the frame is compared to the current id; a frame going
+                // As in GraphornPlayer, the frame is compared to the previous frame; a frame going
                 // backwards onto a start frame always fires.
-                if ((currentSequenceNumber != frame) || (frame < lastFrame)) //must always fire backwards
+                if ((lastFrame != frame) || (frame < lastFrame)) //must always fire backwards
                 {
                     currentSequenceNumber = video.creatureData.Data[key].id;
                     OnSequenceChange.Invoke(currentSequenceNumber);

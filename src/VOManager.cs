@@ -178,8 +178,8 @@ public class VOManager : Singleton<VOManager> {
 			return 0.0f;
 		}
 		// Assumes the clip array is at least as long as the enum; a shorter localised array throws
-		// here.
-		return voiceoverClips[index].length;
+		// here. An empty slot has no length.
+		return voiceoverClips[index] == null ? 0.0f : voiceoverClips[index].length;
 	}
 
 	public float GetLastVOLength() {

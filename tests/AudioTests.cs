@@ -8,7 +8,8 @@ public class AudioTests
     {
         ContainerScene scene = World.Start(level: "Shed");
         RandomSpatializedAudio random = World.Level<ShedLevelManager>(scene).ambientAudioData.randomizedSpatializedAudio[0];
-        AudioSource[] quad = scene.Ambient.GetComponents<AudioSource>();
+        AudioSource[] quad = scene.Ambient.GetComponentsInChildren<AudioSource>();
+        World.Near(scene.Ambient.transform.position + scene.Ambient.sourceDistance * Vector3.forward, quad[0].transform.position);
         Assert.Equal(new[] { "north", "south", "east", "west" }, System.Array.ConvertAll(quad, s => s.clip.name));
         Assert.True(quad[0].isPlaying && quad[0].loop);
         Assert.True(scene.Mixer.GetFloat("Quad Volume", out float level) && level == -3f);
@@ -37,6 +38,8 @@ public class AudioTests
         World.Wait(1.1f);
         Assert.False(quad[0].isPlaying);
         Assert.False(randomSource.isPlaying);
+        scene.Ambient.Play();
+        Assert.Equal(1f, quad[0].volume);
     }
 
     [Fact]

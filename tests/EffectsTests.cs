@@ -64,7 +64,7 @@ public class EffectsTests
         Assert.Equal(0f, Alpha(glow), 3);
 
         glowLight.startGlowLight();
-        World.Wait(0.5f);
+        World.Wait(1.1f);
         Assert.True(glowLight.GetComponent<Light>().intensity >= 2f);
         Assert.True(glowLight.spotLight.GetComponent<Light>().intensity < 0.1f);
 
@@ -162,10 +162,15 @@ public class EffectsTests
         lerper.Reset();
         Host.Frame(World.Frame);
         Assert.Equal(Color.black, lerped.GetColor("_EmissionColor"));
+        lerper.LerpToColor(Color.white);
+        World.Wait(1.1f);
+        lerper.LerpToColor(Color.black);
+        Host.Frame(World.Frame);
+        Assert.True(lerped.GetColor("_EmissionColor").r > 0.9f);
 
         Assert.Equal(0.8f, fade.toAlpha, 3);
         fade.RampDown();
-        Host.Frame(World.Frame);
+        World.Wait(0.75f);
         Assert.Equal(0f, fade.color.a, 3);
         fade.RampUp();
         World.Wait(0.35f);

@@ -39,6 +39,13 @@ public class VideoSyncTests
         Assert.True(World.WaitFor(() => lastSection != 4, 8f));
         Assert.InRange(lastSection, 0, 3);
         Assert.True(video.isPlaying());
+
+        video.PlaySegment("sneeze");
+        Host.Frame(World.Frame);
+        video.Pause();
+        lastSection = -1;
+        World.Wait(0.1f);
+        Assert.Equal(-1, lastSection);
     }
 
     [Fact]
