@@ -48,7 +48,7 @@ public static class GizmoExtensions {
 #if UNITY_EDITOR
     Gizmos.color = color;
     GUI.color = color;
-    GUILayout.BeginArea(new Rect(Camera.current.WorldToScreenPoint(center), new Vector2(200, 60)));
+    GUILayout.BeginArea(new Rect(HandleUtility.WorldToGUIPoint(center), new Vector2(200, 60)));
     GUILayout.Label(text);
     GUILayout.EndArea();
 #endif
@@ -126,8 +126,9 @@ public static class GizmoExtensions {
     circle.Apply();
 
     // draw texture
-    Rect pos = new Rect(center - new Vector2(radius / 2, radius / 2), new Vector2(radius * 2f, radius * 2f));
+    Rect pos = new Rect(center - new Vector2(radius, radius), new Vector2(radius * 2f, radius * 2f));
     GUI.DrawTexture(pos, circle);
+    Object.DestroyImmediate(circle);
   }
 
   private static void SetPixel8(this Color[] pixels, Color pixel, int x, int y, int xc, int yc, int stride) {

@@ -16,6 +16,7 @@ public class GlowEffect : MonoBehaviour {
     public bool scaleAnim = false;
     bool m_fadeOut = false;
     float m_fade = 0;
+    float m_fadeScale = 1;
     public float m_fadeDuration = 0;
 	// Use this for initialization
 	void Start () {
@@ -34,12 +35,11 @@ public class GlowEffect : MonoBehaviour {
             if (m_fadeOut && m_fade < m_fadeDuration)
             {
                 m_fade += Time.deltaTime;
-                // tint is multiplied in place each frame, so the fade compounds and reaches black
-                // before the duration ends.
-                tint *= 1.0f - remap(m_fade, 0, m_fadeDuration, 0, 1.0f);
+                // The fade scales the tint linearly from full to black over the duration.
+                m_fadeScale = Mathf.Clamp01(1.0f - remap(m_fade, 0, m_fadeDuration, 0, 1.0f));
 
             }
-            mat.SetColor("_TintColor", tint * intensity);
+            mat.SetColor("_TintColor", tint * m_fadeScale * intensity);
 
             if (scaleAnim)
             {

@@ -34,10 +34,9 @@ public class GlowLight : MonoBehaviour {
 
         if (spotIntensity > 0)
         {
-            // Multiplies each frame, so at time 0 the linear curve gives 0 and the spot light goes
-            // out at once.
-            spotIntensity *= spotLightIntensity.Evaluate(time);
-            spotLight.GetComponent<Light>().intensity = spotIntensity;
+            // Scales the spot light's starting intensity down as the curve rises, reaching 0 when
+            // the curve reaches 1.
+            spotLight.GetComponent<Light>().intensity = spotIntensity * (1 - spotLightIntensity.Evaluate(time));
         }
 
         time += Time.deltaTime;

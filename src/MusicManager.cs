@@ -54,7 +54,8 @@ public class MusicManager : MonoBehaviour {
     musicSource.clip = musicData.music;
 
     // Invoke uses a method name string, so renaming PlayMusicSourceDelayed breaks this call
-    // silently. A second call before the delay runs out schedules a second Play.
+    // silently. A second call before the delay runs out replaces the pending Play.
+    CancelInvoke ("PlayMusicSourceDelayed");
     Invoke ("PlayMusicSourceDelayed", musicData.playDelay);
   }
 

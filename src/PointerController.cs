@@ -109,7 +109,7 @@ public class PointerController : MonoBehaviour {
             if (kHitEffect != null)
             {
                 kHitEffect.IsHitting = true;
-                kHitEffect.SetRayDistance(pRayManager.AtMaximum ? System.Single.MaxValue : raylength);
+                kHitEffect.SetRayDistance(pRayManager != null && pRayManager.AtMaximum ? System.Single.MaxValue : raylength);
 
                 Vector3 axis = (vPoint - Camera.main.transform.position).normalized;
 

@@ -55,10 +55,9 @@ public class RaycastManager
     public float DepthMapScale { get; set; }
 
     /// <summary>
-    /// When nothing is hit, the result is direction times distance with no origin added, so it is
-    /// only a world point for rays that start at the origin.
+    /// When nothing is hit, the result is the ray's end point, distance along it from its origin.
     /// </summary>
-    public Vector3 HitPoint => IsHitting ? CurrentHitInfo.point : CurrentRay.direction * CurrentRayDistance;
+    public Vector3 HitPoint => IsHitting ? CurrentHitInfo.point : CurrentRay.origin + CurrentRay.direction * CurrentRayDistance;
 
     /// <summary>
     /// Get the current surface normal. If we're not hitting anything, point up.

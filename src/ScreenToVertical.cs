@@ -43,9 +43,11 @@ public class ScreenToVertical : MonoBehaviour
         }
         else
         {
-            // This fires on every frame the phone is upright, not just on the transition, so its
-            // listeners must tolerate being called repeatedly.
-            OnTurnRightWayUp.Invoke();
+            // OnTurnRightWayUp fires only on the frame the phone turns back upright.
+            if( bWasUpsideDown )
+            {
+                OnTurnRightWayUp.Invoke();
+            }
         }
     }
 }

@@ -321,9 +321,8 @@ public class Spline : MonoBehaviour
         // Get segment
         var distance = (Length * t);
         int currentSegment = 0;
-        // If no range contains the distance the loop ends at numSegments, and the indexing below
-        // would go out of range.
-        for (var numSegments = NumberOfSegments; currentSegment < numSegments; currentSegment++)
+        // The last segment takes any distance that no earlier range contains.
+        for (var numSegments = NumberOfSegments; currentSegment < numSegments - 1; currentSegment++)
         {
             if (SegmentRanges[currentSegment].IsInRange(distance))
             {
@@ -337,7 +336,7 @@ public class Spline : MonoBehaviour
 
     /// <summary>
     /// t is the 0..1 parameter within one segment. Points come from GetPoint, already in world
-    /// space for Self.
+    /// space for Self and World.
     /// </summary>
     public Vector3 Evaluate(int segment, float t)
     {
@@ -366,9 +365,9 @@ public class Spline : MonoBehaviour
         {
             return ret;
         }
-        else // transform local space to world space
+        else // World points are stored in world space already
         {
-            return transform.localToWorldMatrix * ret;
+            return ret;
         }
     }
 
@@ -386,8 +385,8 @@ public class Spline : MonoBehaviour
         switch (Type)
         {
             case SplineType.Cubic:
-                ret = (3 * t * t * points[0]) +
-                      ((3 - (6 * t)) * points[1]) +
+                ret = (-3 * (1 - t) * (1 - t) * points[0]) +
+                      ((3 - (12 * t) + (9 * t * t)) * points[1]) +
                       ((6 * t - 9 * t * t) * points[2]) +
                       (3 * t * t * points[3]);
                 ret.Normalize();

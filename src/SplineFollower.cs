@@ -109,8 +109,6 @@ public class SplineFollower : IInteractive, IHoldable {
 			break;
 			
 		case FollowState.LerpFromSpline:
-			// current_time is not reset on release, so a glide cut short carries its progress
-			// here.
 			current_time = Mathf.Clamp(current_time + Time.deltaTime, 0f, LerpDuration);
 			float lerp2 = Mathf.Clamp01(current_time / LerpDuration);
 
@@ -146,6 +144,7 @@ public class SplineFollower : IInteractive, IHoldable {
 	{
 		final_position = transform.position;
 		kState = FollowState.ReverseAroundSpline;
+		current_time = 0f;
 
 		// Restores the layer saved in OnHold; releasing without a hold would set the layer to 0.
 		gameObject.layer = default_layer;

@@ -25,6 +25,9 @@ public class WandAudio : MonoBehaviour {
 	}
 
 	public void Update() {
+		if (!this.hoverSource) {
+			return;
+		}
 		float volumeChange = 0f;
 		if (this.isHovering) {
 			// Volume climbs toward 1 at 2.5 per second and drops toward 0 at 3 per second; at 60

@@ -103,6 +103,8 @@ public class ControllerTests
         Host.Frame(World.Frame);
         Assert.False(portal.HoverObject.activeSelf);
         Assert.False(scene.Input.Raycaster.IsHitting);
+        ray = scene.Input.Raycaster.CurrentRay;
+        World.Near(ray.GetPoint(scene.Input.Raycaster.CurrentRayDistance - scene.Input.AimToHitDistance), scene.Input.AimTarget);
     }
 
     [Fact]
@@ -191,6 +193,13 @@ public class ControllerTests
         Assert.False(scene.Pointer.kRayEffect.IsHovering || scene.Pointer.kRayEffect.IsHitting);
         Assert.Equal(0f, scene.WandAudio.hoverSource.volume, 3);
         Assert.Equal(scene.Pointer.kRayLengthMin, scene.Pointer.kRayEffect.transform.localScale.z, 3);
+
+        scene.WandAudio.hoverSource = null;
+        Host.Frame(World.Frame);
+        Assert.DoesNotContain(World.Log, line => line.Contains("Exception"));
+        scene.Pointer.kLight = null;
+        scene.Pointer.UpdatePointer(true, 3f, new Vector3(0, 0, 3), Vector3.back, null);
+        Assert.True(scene.Pointer.kHitEffect.IsHitting);
     }
 
     [Fact]

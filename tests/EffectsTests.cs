@@ -22,7 +22,6 @@ public class EffectsTests
             glow.m_fadeDuration = 0.5f;
             glowLight = World.With<GlowLight>("GlowLight", typeof(Light));
             glowLight.spotLight = new GameObject("Spot", typeof(Light));
-            glowLight.spotLightIntensity = AnimationCurve.Linear(0, 0.9f, 1, 0.9f);
             suitcaseGlow = World.With<SuitcaseGlow>("SuitcaseGlow");
             suitcaseGlow.GlowRenderers = new[] { new GameObject("GlowQuad").AddComponent<MeshRenderer>() };
             suitcaseGlow.kSuitcaseLidBone = new GameObject("Lid");
@@ -60,11 +59,15 @@ public class EffectsTests
         float lit = Alpha(glow);
         Assert.InRange(lit, 0.5f, 1f);
         glow.fadeOut();
-        World.Wait(0.6f);
+        World.Wait(0.25f);
+        Assert.Equal(lit / 2, Alpha(glow), 2);
+        World.Wait(0.35f);
         Assert.Equal(0f, Alpha(glow), 3);
 
         glowLight.startGlowLight();
-        World.Wait(1.1f);
+        World.Wait(0.5f);
+        Assert.Equal(0.5f, glowLight.spotLight.GetComponent<Light>().intensity, 1);
+        World.Wait(0.6f);
         Assert.True(glowLight.GetComponent<Light>().intensity >= 2f);
         Assert.True(glowLight.spotLight.GetComponent<Light>().intensity < 0.1f);
 

@@ -34,6 +34,7 @@ public class MoverTests
             path = World.With<Spline>("Path");
             path.Type = Spline.SplineType.Linear;
             path.SplineSpace = Space.World;
+            path.transform.rotation = Quaternion.Euler(0, 90, 0);
             path.Points = new[] { Vector3.zero, new Vector3(0, 0, 2), new Vector3(0, 0, 2), new Vector3(0, 0, 5), new Vector3(0, 0, 5), new Vector3(0, 0, 9) };
             upright = World.With<KeepUpRight>("Upright");
             upright.transform.SetParent(target, false);
@@ -90,6 +91,7 @@ public class MoverTests
         Assert.True(item.kItem.transform.position.y > 0.1f);
 
         World.Near(new Vector3(0, 1, 0.5f), cubic.Evaluate(0, 0.5f));
+        World.Near(new Vector3(-1, 0, 1).normalized, cubic.EvaluateTangent(0, 0.5f));
         Assert.Equal(0.5f, cubic.FindNearestInSegment(0, new Vector3(0, 1, 0.5f)), 3);
         Assert.Equal(1, cubic.NumberOfSegments);
         Assert.Equal(5f, path.SegmentRanges[2].StartLength, 3);
