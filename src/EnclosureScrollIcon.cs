@@ -109,14 +109,14 @@ public class EnclosureScrollIcon : IInteractive
         {
             // The source range should span the sin and cos output, e.g. (-1, 1) to (0, 1) maps -1
             // to 0 and 1 to 1. With both ranges left at zero the remap divides by zero.
-            var scaleValue = remap(Mathf.Sin(kGlowRate * Time.time), kSourceMinMax.x, kSourceMinMax.y, kTargetMinMax.x, kTargetMinMax.y);
-            var intensityValue = remap(Mathf.Cos(kGlowRate * Time.time), kSourceMinMax.x, kSourceMinMax.y, kTargetMinMax.x, kTargetMinMax.y);
+            var intensityValue = remap(Mathf.Sin(kGlowRate * Time.time), kSourceMinMax.x, kSourceMinMax.y, kTargetMinMax.x, kTargetMinMax.y);
+            var scaleValue = remap(Mathf.Cos(kGlowRate * Time.time), kSourceMinMax.x, kSourceMinMax.y, kTargetMinMax.x, kTargetMinMax.y);
             kRenderer.material.SetColor("_TintColor", tint);
 
             if (kUseScale)
             {
                 // The pulse scales only X and Z, by 5% of the remapped value.
-                kRenderer.gameObject.transform.localScale = defaultLocalScale + new Vector3(intensityValue * 0.05f, 0f, intensityValue * 0.05f);
+                kRenderer.gameObject.transform.localScale = defaultLocalScale + new Vector3(scaleValue * 0.05f, 0f, scaleValue * 0.05f);
             }
         }
         else

@@ -291,14 +291,14 @@ public class ErumpentPuzzle : MonoBehaviour
         kInstructionsScroll.Open();
     }
 
-    void OpenInstructionScrollGrinding(GenericScroll scoll)
+    void OpenInstructionScrollGrinding(GenericScroll scroll)
     {
         kInstructionsScroll.OnFinishClose.RemoveListener(OpenInstructionScrollGrinding);
         kInstructionsScroll.SetData(kInstructionsScrollData_Grind);
         kInstructionsScroll.Open();
     }
 
-    void OpenInstructionScrollPouch(GenericScroll scoll)
+    void OpenInstructionScrollPouch(GenericScroll scroll)
     {
         kInstructionsScroll.OnFinishClose.RemoveListener(OpenInstructionScrollPouch);
         kInstructionsScroll.SetData(kInstructionsScrollData_Pouch);
@@ -308,10 +308,10 @@ public class ErumpentPuzzle : MonoBehaviour
     /// <summary>
     /// The counter is reset to zero after the last ingredient arrives.
     /// </summary>
-    void OnIngredientFinishAnimatingToDesk(MuskIngredient potion)
+    void OnIngredientFinishAnimatingToDesk(MuskIngredient ingredient)
     {
         numberOfIngredientsAnimatedToDesk++;
-        potion.OnFinishAnimateToDesk.RemoveListener(OnIngredientFinishAnimatingToDesk);
+        ingredient.OnFinishAnimateToDesk.RemoveListener(OnIngredientFinishAnimatingToDesk);
 
         if (numberOfIngredientsAnimatedToDesk == kIngredients.Length)
         {

@@ -86,7 +86,7 @@ public class MusicBox : MonoBehaviour
             int randIndex = Random.Range(0, listSize--);
             part.kRotationIndex = randIndex;
             tops.RemoveAt(randIndex);
-            part.SetRotatation(part.kRotationIndex);
+            part.SetRotation(part.kRotationIndex);
         }
     }
 
@@ -132,8 +132,8 @@ public class MusicBox : MonoBehaviour
 
     private void Update()
     {
-        // puzzleComplete is never cleared in the shown code, so the spin keeps updating every
-        // frame after completion.
+        // puzzleComplete is never cleared, so the spin keeps updating every frame after
+        // completion.
         if(puzzleComplete && isSpinning)
         {
             spinAngleDelta = kSpinCurve.Evaluate(spinTimer.UpdateAndGetCurrentTime());

@@ -36,10 +36,10 @@ public class MusicBoxPart : IInteractive
         if(kMusicBox == null)
             kMusicBox = GetComponentInParent<MusicBox>();
         timer = new Timer(kRotationDuration);
-        SetRotatation(kRotationIndex);
+        SetRotation(kRotationIndex);
 	}
 	
-	public void SetRotatation(int index)
+	public void SetRotation(int index)
     {
         kRotationIndex = index;
         transform.rotation = Quaternion.Euler(0f, sRotations[kRotationIndex], 0f);

@@ -196,9 +196,9 @@ public class MuskIngredient : IInteractive, IHoldable
 
     private IEnumerator waitForAnimIntoMortar()
     {
-        var waitUntilOnDesk = new WaitUntil(() => anim.GetCurrentAnimatorStateInfo(0).IsName("IdleMortar"));
+        var waitUntilInMortar = new WaitUntil(() => anim.GetCurrentAnimatorStateInfo(0).IsName("IdleMortar"));
 
-        yield return waitUntilOnDesk;
+        yield return waitUntilInMortar;
 
         // Grinding is a final state here; Update has no case for it, so the item stays still while
         // the pestle drives its Grind animation.

@@ -57,12 +57,12 @@ public class ScrollPuzzleIcon : IInteractive {
       }
       // Remaps sin/cos from the source range to the target range; equal source bounds divide by
       // zero.
-      float value = remap(Mathf.Sin(kGlowRate * Time.time), kSourceMinMax.x, kSourceMinMax.y, kTargetMinMax.x, kTargetMinMax.y);
-      float value2 = remap(Mathf.Cos(kGlowRate * Time.time), kSourceMinMax.x, kSourceMinMax.y, kTargetMinMax.x, kTargetMinMax.y);
-      material.SetColor("_TintColor", tint * value * intensity);
+      float glowValue = remap(Mathf.Sin(kGlowRate * Time.time), kSourceMinMax.x, kSourceMinMax.y, kTargetMinMax.x, kTargetMinMax.y);
+      float scaleValue = remap(Mathf.Cos(kGlowRate * Time.time), kSourceMinMax.x, kSourceMinMax.y, kTargetMinMax.x, kTargetMinMax.y);
+      material.SetColor("_TintColor", tint * glowValue * intensity);
       if (kUseScale) {
         // Only X and Z pulse; Y keeps its original scale.
-        transform.localScale = defaultLocalScale + new Vector3(value2 * 0.05f, 0f, value2 * 0.05f);
+        transform.localScale = defaultLocalScale + new Vector3(scaleValue * 0.05f, 0f, scaleValue * 0.05f);
       }
     } else {
       material.SetColor("_TintColor", tint);

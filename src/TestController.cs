@@ -32,8 +32,8 @@ public class TestController : MonoBehaviour
 
         // Removes the head rotation, so the printed angles are relative to where the user is
         // looking.
-        var lefty = Quaternion.Inverse(Camera.main.transform.rotation)* GvrController.Orientation;
-        var h = lefty.eulerAngles;
+        var relative = Quaternion.Inverse(Camera.main.transform.rotation)* GvrController.Orientation;
+        var h = relative.eulerAngles;
         msg.text =  (h).ToString();
     }
 }
