@@ -21,7 +21,7 @@ public class BedroomLevelManager : LevelManager
     public GodRayFade godRayFade;
     public Suitcase BedroomSuitcase;
     public BlackoutShaderController BlackoutController;
-    public BedroomLevelManager.InternalState currentState;
+    public InternalState currentState;
     public FxPlayer helpIcon;
     public Color tintColour;
 

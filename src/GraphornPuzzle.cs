@@ -154,7 +154,7 @@ public class GraphornPuzzle : MonoBehaviour
 				kState = GraphornPuzzleState.AnimatingPotionsToDesk;
 				kDrawer.Open();
 				break;
-			// Nothing moves the puzzle into this state in the shown code, so it would stall here.
+			// Nothing moves the puzzle into this state, so it would stall here.
 			case GraphornPuzzleState.WaitForDrawerToOpen:
 				break;
 			case GraphornPuzzleState.AnimatingPotionsToDesk:

@@ -19,7 +19,7 @@ public class PotionOutOfDrawer : MonoBehaviour
     // Use this for initialization
     private void Start()
     {
-        state = PotionOutOfDrawer.PotionState.START;
+        state = PotionState.START;
     }
 
     public void trigger()
@@ -36,19 +36,19 @@ public class PotionOutOfDrawer : MonoBehaviour
             currentTime += Time.deltaTime;
             // The first delay seconds count as zero, and the time is capped at transitionTime: the
             // first half rises to 0.3 above the target, the second half moves onto it.
-            float temp = Mathf.Clamp(currentTime - delay, 0.0f, transitionTime);
+            float elapsed = Mathf.Clamp(currentTime - delay, 0.0f, transitionTime);
 
             if (partOne)
             {
-                Vector3 target = base.gameObject.transform.position;
+                Vector3 target = transform.position;
                 target.y = moveTarget.transform.position.y + .3f;
 
-                float lerpPct1 = temp / (transitionTime / 2.0f);
+                float lerpPct1 = elapsed / (transitionTime / 2.0f);
 
                 // Slerp from the current position, not the start, so motion eases out faster than
                 // the percentage suggests; it still ends exactly at the target once the percentage
                 // reaches 1.
-                base.gameObject.transform.position = Vector3.Slerp(base.gameObject.transform.position, target, lerpPct1);
+                transform.position = Vector3.Slerp(transform.position, target, lerpPct1);
 
                 if (lerpPct1 >= 1.0f)
                     partOne = false;
@@ -58,11 +58,11 @@ public class PotionOutOfDrawer : MonoBehaviour
 
 
                 // The second half counts from the midpoint: with transitionTime 2 and 1.5 s
-                // elapsed past the delay, temp becomes 0.5 and lerpPct 0.5.
-                temp -= transitionTime / 2.0f;
-                float lerpPct = temp / (transitionTime / 2.0f);
+                // past the delay, elapsed becomes 0.5 and lerpPct 0.5.
+                elapsed -= transitionTime / 2.0f;
+                float lerpPct = elapsed / (transitionTime / 2.0f);
 
-                base.gameObject.transform.position = Vector3.Slerp(base.gameObject.transform.position, moveTarget.transform.position, lerpPct);
+                transform.position = Vector3.Slerp(transform.position, moveTarget.transform.position, lerpPct);
                 
 
 
