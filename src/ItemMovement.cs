@@ -27,7 +27,7 @@ public class ItemMovement
 
     public Vector3 kMoveFrom;
     public Vector3 kMoveTo;
-    public static readonly Hemisphere sHemiphere;
+    public static readonly Hemisphere sHemisphere;
 
     /// <summary>
     /// Adds the two extra keys once, to the shared static curve, which shapes the rise of the arc.
@@ -38,7 +38,7 @@ public class ItemMovement
         sRampUpEaseOut.AddKey(0.55f, 0.8f);
 
         // Its Y of -0.5 sets the lowest height FollowUpdate will let the item go.
-        sHemiphere = new Hemisphere(new Vector3(0, -0.5f, 0), 0.5f);
+        sHemisphere = new Hemisphere(new Vector3(0, -0.5f, 0), 0.5f);
     }
 
     public ItemMovement(GameObject item)
@@ -80,10 +80,10 @@ public class ItemMovement
         kMoveTo = target;
 
         kMoveDistance = Vector3.Distance(kMoveFrom, kMoveTo);
-        float move_speed = kMoveDistance / kMoveSpeed;
-        kMoveTimer.Reset(move_speed);
+        float move_duration = kMoveDistance / kMoveSpeed;
+        kMoveTimer.Reset(move_duration);
 
-        return move_speed;
+        return move_duration;
     }
 
     /// <summary>
@@ -118,7 +118,7 @@ public class ItemMovement
     public void FollowUpdate()
     {
         Vector3 target = kFollowTarget.transform.position;
-        target.y = Mathf.Max(target.y, sHemiphere.kPosition.y);
+        target.y = Mathf.Max(target.y, sHemisphere.kPosition.y);
 
         // Moves 8% of the remaining gap each frame, so how fast the item catches up depends on
         // frame rate.

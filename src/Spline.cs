@@ -348,14 +348,14 @@ public class Spline : MonoBehaviour
                 ret = points[0] + ((points[1] - points[0]) * t);
                 break;
             case SplineType.Quadratic:
-                float tCompliment = 1 - t;
-                ret = tCompliment * tCompliment * points[0] + 2 * t * tCompliment * points[1] + t * t * points[2];
+                float tComplement = 1 - t;
+                ret = tComplement * tComplement * points[0] + 2 * t * tComplement * points[1] + t * t * points[2];
                 break;
             case SplineType.Cubic:
-                float tTranspose = 1 - t;
-                ret = tTranspose * tTranspose * tTranspose * points[0] +
-                      3 * t * (tTranspose * tTranspose) * points[1] +
-                      3 * t * t * tTranspose * points[2] +
+                float oneMinusT = 1 - t;
+                ret = oneMinusT * oneMinusT * oneMinusT * points[0] +
+                      3 * t * (oneMinusT * oneMinusT) * points[1] +
+                      3 * t * t * oneMinusT * points[2] +
                       t * t * t * points[3];
                 break;
             default: Debug.LogError("Invalid Spline Type"); break; 
