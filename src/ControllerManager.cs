@@ -32,9 +32,6 @@ public class ControllerManager : MonoBehaviour
         }
 
         wand.SetActive(true);
-        Vector3 wandForward = new Vector3 (0,0,1);
-   
-        Vector3 wandOritentationAngle = GvrController.Orientation.eulerAngles;
         Vector3 pivotAngle = Camera.main.transform.rotation.eulerAngles;
         // Moving only 2% of the way each frame makes the pivot trail the head's pitch and yaw
         // smoothly; roll is dropped.

@@ -39,24 +39,24 @@ public class Follower : IFollower
 		initialParent = transform.parent;
 		initialPosition = transform.position;
 		initialRotation = transform.rotation;
-		State = Follower.FollowState.Following;
+		State = FollowState.Following;
 	}
 
     public override void Unfollow()
     {
-        State = Follower.FollowState.Unfollowing;
+        State = FollowState.Unfollowing;
     }
 
     public override void StopFollowing()
     {
-        State = Follower.FollowState.NotFollowing;
+        State = FollowState.NotFollowing;
     }
 	
 	// Update is called once per frame
 	void Update () {
 		switch (State) 
 		{
-		case Follower.FollowState.Following:
+		case FollowState.Following:
 				if (FollowPosition) 
 				{
 					Vector3 pos = target.position;
@@ -94,7 +94,7 @@ public class Follower : IFollower
 				}
 			break;
 
-		case Follower.FollowState.Unfollowing:
+		case FollowState.Unfollowing:
 				if (FollowPosition) 
 				{
 					transform.position = Vector3.Lerp (transform.position, initialPosition, PositionLerpRate);
@@ -109,7 +109,7 @@ public class Follower : IFollower
 				// original parent.
 				if (transform.NearlyEqual (initialPosition, initialRotation, NearlyEqualPosition, NearlyEqualAngle)) 
 				{
-					State = Follower.FollowState.NotFollowing;
+					State = FollowState.NotFollowing;
 					transform.parent = initialParent;
 					transform.position = initialPosition;
 					transform.rotation = initialRotation;

@@ -9,6 +9,6 @@ public class Rotator : MonoBehaviour
 	private void Update()
 	{
 		// This spins around world up at a fixed 30 degrees per second, independent of frame rate.
-		base.transform.Rotate(Vector3.up, 30f * Time.deltaTime);
+		transform.Rotate(Vector3.up, 30f * Time.deltaTime);
 	}
 }

@@ -31,8 +31,8 @@ public class WaveRayGeometry : MonoBehaviour
     void Awake()
 	{
         // Get our renderer and mesh so we can modify
-        var pFilter = base.gameObject.GetComponent<MeshFilter>();
-        var pRenderer = base.gameObject.GetComponent<MeshRenderer>();
+        var pFilter = GetComponent<MeshFilter>();
+        var pRenderer = GetComponent<MeshRenderer>();
         if( pFilter != null && pRenderer != null )
         {
             // generate a mesh
