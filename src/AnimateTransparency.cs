@@ -81,19 +81,17 @@ public class AnimateTransparency : MonoBehaviour
                 {
                     this.CurrentTime = Mathf.Clamp( this.CurrentTime + Time.deltaTime, 0, this.Duration );
 
-                    // Here 'a' holds the progress fraction and 't' the alpha, the reverse of the
-                    // ramp-up case.
-                    float a = 1f - Mathf.Clamp01( CurrentTime / Duration );
-                    var t = a * ( toAlpha - fromAlpha );
+                    float t = 1f - Mathf.Clamp01( CurrentTime / Duration );
+                    var a = t * ( toAlpha - fromAlpha );
 
                     var newColor = color;
-                    newColor.a = t;
+                    newColor.a = a;
                     color = newColor;
 
-                    if( VectorExtensions.NearlyEqual( a, 0f, 0.01f ) )
+                    if( VectorExtensions.NearlyEqual( t, 0f, 0.01f ) )
                     {
                         Debug.LogFormat( "Finished ramping down. From = {0}, to = {1}. a = {2}, t = {3}", fromAlpha,
-                                                                        toAlpha, a, t );
+                                                                        toAlpha, t, a );
                         State = TransparencyState.Idle;
                         this.CurrentTime = 0f;
                     }

@@ -13,13 +13,13 @@ public class ErumpentPlayer : MonoBehaviour
 	/// </summary>
 	private void updateSequenceNumber(int frame)
 	{
-		foreach (string text in this.video.creatureData.Data.Keys)
+		foreach (string key in this.video.creatureData.Data.Keys)
 		{
 			// This compares the frame with the previous frame. Frame going lower than lastFrame,
 			// such as a loop back to 0, lets the same start fire again.
-			if (this.video.creatureData.Data[text].start == frame && (this.lastFrame != frame || frame < this.lastFrame))
+			if (this.video.creatureData.Data[key].start == frame && (this.lastFrame != frame || frame < this.lastFrame))
 			{
-				this.currentSequenceNumber = this.video.creatureData.Data[text].id;
+				this.currentSequenceNumber = this.video.creatureData.Data[key].id;
 				this.OnSequenceChange.Invoke(this.currentSequenceNumber);
 				break;
 			}
@@ -37,7 +37,7 @@ public class ErumpentPlayer : MonoBehaviour
 
 	public int currentSequenceNumber;
 
-	public ErumpentPlayer.SequenceChangeEvent OnSequenceChange = new ErumpentPlayer.SequenceChangeEvent();
+	public SequenceChangeEvent OnSequenceChange = new SequenceChangeEvent();
 
 	private int lastFrame = -1;
 

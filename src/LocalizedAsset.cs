@@ -45,11 +45,11 @@ public class LocalizedAsset<T> : ScriptableObject
             if (Singleton<LocalizationManager>.Instance)
             {
                 string activeLocale = Singleton<LocalizationManager>.Instance.ActiveLocale;
-                foreach (var what in Assets)
+                foreach (var localeAsset in Assets)
                 {
-                    if (what.Locale == activeLocale)
+                    if (localeAsset.Locale == activeLocale)
                     {
-                        return what.Asset;
+                        return localeAsset.Asset;
                     }
                 }
 

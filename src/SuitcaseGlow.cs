@@ -8,7 +8,7 @@ public class SuitcaseGlow : MonoBehaviour
 
 	public MeshRenderer[] GlowRenderers;
 
-	public SuitcaseGlow.FadeState kFadeState;
+	public FadeState kFadeState;
 
 	private float kHighAlpha = 0.65f;
 
@@ -42,7 +42,7 @@ public class SuitcaseGlow : MonoBehaviour
 			color.a = this.kLowAlpha;
 			meshRenderer.material.color = color;
 		}
-		this.kInitialLocalScale = base.transform.localScale;
+		this.kInitialLocalScale = transform.localScale;
 		this.kCurrentScale = this.kInitialLocalScale;
 		this.kCurrentScale.y = 0f;
 	}
@@ -51,48 +51,48 @@ public class SuitcaseGlow : MonoBehaviour
 	{
 		switch (this.kFadeState)
 		{
-		case SuitcaseGlow.FadeState.FadingIn:
+		case FadeState.FadingIn:
 		{
-			// A zero duration makes num NaN here.
+			// A zero duration makes percent NaN here.
 			this.kCurrentTime = Mathf.Clamp(this.kCurrentTime + Time.deltaTime, 0f, this.kFadeInDuration);
-			float num = this.kCurrentTime / this.kFadeInDuration;
+			float percent = this.kCurrentTime / this.kFadeInDuration;
 			// The fade snaps to the end once it is within 0.01, then returns to Idle. After that,
 			// alpha is no longer written.
-			if (VectorExtensions.NearlyEqual(num, 1f, 0.01f))
+			if (VectorExtensions.NearlyEqual(percent, 1f, 0.01f))
 			{
-				num = 1f;
-				this.kFadeState = SuitcaseGlow.FadeState.Idle;
+				percent = 1f;
+				this.kFadeState = FadeState.Idle;
 				this.kCurrentTime = 0f;
 			}
 			// This is a fraction of the gap between kHighAlpha and kLowAlpha, not an offset from
 			// kLowAlpha. With the default zero low alpha, full fade gives 0.65.
-			float a = num * (this.kHighAlpha - this.kLowAlpha);
+			float alpha = percent * (this.kHighAlpha - this.kLowAlpha);
 			for (int i = 0; i < this.GlowRenderers.Length; i++)
 			{
 				MeshRenderer meshRenderer = this.GlowRenderers[i];
 				Color color = meshRenderer.material.color;
-				color.a = a;
+				color.a = alpha;
 				meshRenderer.material.color = color;
 			}
 			break;
 		}
-		case SuitcaseGlow.FadeState.FadingOut:
+		case FadeState.FadingOut:
 		{
 			this.kCurrentTime = Mathf.Clamp(this.kCurrentTime + Time.deltaTime, 0f, this.kFadeOutDuration);
-			float num2 = 1f - this.kCurrentTime / this.kFadeOutDuration;
-			if (VectorExtensions.NearlyEqual(num2, 0f, 0.01f))
+			float percent = 1f - this.kCurrentTime / this.kFadeOutDuration;
+			if (VectorExtensions.NearlyEqual(percent, 0f, 0.01f))
 			{
-				num2 = 0f;
-				this.kFadeState = SuitcaseGlow.FadeState.Idle;
+				percent = 0f;
+				this.kFadeState = FadeState.Idle;
 				this.kCurrentTime = 0f;
 			}
-			float a2 = num2 * (this.kHighAlpha - this.kLowAlpha);
-			for (int j = 0; j < this.GlowRenderers.Length; j++)
+			float alpha = percent * (this.kHighAlpha - this.kLowAlpha);
+			for (int i = 0; i < this.GlowRenderers.Length; i++)
 			{
-				MeshRenderer meshRenderer2 = this.GlowRenderers[j];
-				Color color2 = meshRenderer2.material.color;
-				color2.a = a2;
-				meshRenderer2.material.color = color2;
+				MeshRenderer meshRenderer = this.GlowRenderers[i];
+				Color color = meshRenderer.material.color;
+				color.a = alpha;
+				meshRenderer.material.color = color;
 			}
 			break;
 		}
@@ -110,18 +110,18 @@ public class SuitcaseGlow : MonoBehaviour
 			// Scale follows the lid bone's x rotation. At 120 degrees it is the initial y minus
 			// 0.3. At 0 degrees the division gives infinity.
 			this.kCurrentScale.y = -0.3f + this.kInitialLocalScale.y * (120f / this.kSuitcaseLidBone.transform.rotation.eulerAngles.x);
-			base.gameObject.transform.localScale = this.kCurrentScale;
+			gameObject.transform.localScale = this.kCurrentScale;
 		}
 	}
 
 	public void FadeIn()
 	{
-		this.kFadeState = SuitcaseGlow.FadeState.FadingIn;
+		this.kFadeState = FadeState.FadingIn;
 	}
 
 	public void FadeOut()
 	{
-		this.kFadeState = SuitcaseGlow.FadeState.FadingOut;
+		this.kFadeState = FadeState.FadingOut;
 	}
 
 	public enum FadeState
