@@ -10,7 +10,7 @@ public class ApplyMaterialToAll : MonoBehaviour
 		{
 			// Each renderer receives a per-renderer copy of this object's material, so later
 			// changes to one do not reach the others.
-			renderer.material = base.gameObject.GetComponent<Renderer>().material;
+			renderer.material = GetComponent<Renderer>().material;
 		}
 	}
 

@@ -118,7 +118,7 @@ public class FxPlayer : MonoBehaviour
 		// plugin event. Otherwise Update calls SingleThreadUpdateTexture.
 		if (SystemInfo.graphicsMultiThreaded)
 		{
-			base.StartCoroutine(this.CallPluginAtEndOfFrames());
+			StartCoroutine(this.CallPluginAtEndOfFrames());
 		}
 	}
 
@@ -133,7 +133,7 @@ public class FxPlayer : MonoBehaviour
 		int videoHeight = FxPlayer.GetVideoHeight(this.ourPlayer);
 		// Once the textures exist, each frame only displays the buffer the plugin reports. That
 		// buffer id has to be one of the two native pointers registered below.
-		if (this.t != null)
+		if (this.texture != null)
 		{
 			if (!SystemInfo.graphicsMultiThreaded)
 			{
@@ -152,22 +152,22 @@ public class FxPlayer : MonoBehaviour
 				this.Pause();
 			}
 			// Two textures are created for double buffering. Each is keyed by its native pointer,
-			// and t ends up holding the second one.
+			// and texture ends up holding the second one.
 			for (int i = 0; i < 2; i++)
 			{
-				this.t = this.createTexture(videoWidth, videoHeight);
-				this.id = (int)this.t.GetNativeTexturePtr().ToInt64();
-				this.idToTexture[(uint)this.id] = this.t;
+				this.texture = this.createTexture(videoWidth, videoHeight);
+				this.id = (int)this.texture.GetNativeTexturePtr().ToInt64();
+				this.idToTexture[(uint)this.id] = this.texture;
 			}
 			// For example, a height of 1080 gives a _PixHeight of about 0.00185 and a
 			// _RescaleHeight of about 0.49954.
-			this.target.material.SetFloat("_PixHeight", 2f / (float)videoHeight);
-			this.target.material.SetFloat("_RescaleHeight", (float)(videoHeight - 1) / (float)videoHeight * 0.5f);
+			this.target.material.SetFloat("_PixHeight", 2f / videoHeight);
+			this.target.material.SetFloat("_RescaleHeight", (videoHeight - 1) / (float)videoHeight * 0.5f);
 			// Key order in a Dictionary is not guaranteed, so which texture the plugin treats as
 			// first is not guaranteed either.
-			uint[] array = new uint[2];
-			this.idToTexture.Keys.CopyTo(array, 0);
-			FxPlayer.SetTextureID(this.ourPlayer, array[0], array[1]);
+			uint[] textureIds = new uint[2];
+			this.idToTexture.Keys.CopyTo(textureIds, 0);
+			FxPlayer.SetTextureID(this.ourPlayer, textureIds[0], textureIds[1]);
 			Debug.Log("Created texture");
 			return;
 		}
@@ -180,8 +180,8 @@ public class FxPlayer : MonoBehaviour
 		Texture2D texture2D = new Texture2D(width, height, TextureFormat.ARGB32, false, true);
 		texture2D.wrapMode = this.WrapMode;
 		texture2D.filterMode = this.FilterMode;
-		Color[] array = Enumerable.Repeat<Color>(this.DefaultTextureColor, width * height).ToArray<Color>();
-		texture2D.SetPixels(array);
+		Color[] pixels = Enumerable.Repeat(this.DefaultTextureColor, width * height).ToArray();
+		texture2D.SetPixels(pixels);
 		texture2D.Apply();
 		return texture2D;
 	}
@@ -279,7 +279,7 @@ public class FxPlayer : MonoBehaviour
 
 	private Dictionary<uint, Texture2D> idToTexture;
 
-	private Texture2D t;
+	private Texture2D texture;
 
 	private int id;
 

@@ -7,7 +7,7 @@ public class GlowParticle : MonoBehaviour {
 
     public GameObject suitCase;
 
-    int SuitcaseState = 0;
+    Suitcase.SuitcaseState SuitcaseState = Suitcase.SuitcaseState.Closed;
 	// Use this for initialization
 	void Start () {
         gameObject.GetComponent<ParticleSystem>().Stop();
@@ -17,10 +17,8 @@ public class GlowParticle : MonoBehaviour {
 	void Update () {
         if (!gameObject.GetComponent<ParticleSystem>().IsAlive())
         {
-            SuitcaseState = (int)suitCase.GetComponent<Suitcase>().State;
-            // 1 and 2 are the values of Opening and Opened, so this depends on the order of the
-            // enum.
-            if (SuitcaseState == 1 || SuitcaseState == 2)
+            SuitcaseState = suitCase.GetComponent<Suitcase>().State;
+            if (SuitcaseState == Suitcase.SuitcaseState.Opening || SuitcaseState == Suitcase.SuitcaseState.Opened)
             {
                 gameObject.GetComponent<ParticleSystem>().Play();
             }
